@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using UnityEngine.Advertisements;
 using SIS;
-using DG;
-using DG.Tweening;
 
 
 

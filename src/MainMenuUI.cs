@@ -192,6 +192,7 @@ public class MainMenuUI : MonoBehaviour {
 	}
 	public void SelectLevel(int level){
 		seletedLevel = level;
+		PlayerPrefs.SetInt("ChoosedLevel", level);
 	}
 
 	public void NextWeapon(){
@@ -353,9 +354,8 @@ public class MainMenuUI : MonoBehaviour {
 			gameControl.VibrationToggle.isOn = false;
 	
 		ControlMode(PlayerPrefs.GetInt("ControlMode", 1));
-		// An unset volume reads as 0, so a saved volume of exactly 0 is also reset to full volume
-		// here on every launch.
-		if(PlayerPrefs.GetFloat("GameVolume") == 0){
+		// An unset volume starts at full volume; a saved volume, 0 included, is kept.
+		if(!PlayerPrefs.HasKey("GameVolume")){
 			PlayerPrefs.SetFloat("GameVolume", 1f);
 			AudioListener.volume = PlayerPrefs.GetFloat("GameVolume");
 		}

@@ -8,7 +8,7 @@ namespace MobileFPS
     /// Needs an IDamageable on the same object, fetched in Awake.
     /// </summary>
     [RequireComponent(typeof(IDamageable))]
-    public class PlayerTarget : MonoBehaviour
+    public class Target : MonoBehaviour
     {
         public System.Action<Target> OnWasAttacked;
 

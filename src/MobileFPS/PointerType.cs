@@ -1,0 +1,11 @@
+namespace MobileFPS
+{
+	/// <summary>
+	/// What the player looks around with.
+	/// </summary>
+	public enum PointerType
+	{
+		Mouse,
+		Touch
+	}
+}
