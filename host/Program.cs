@@ -10,6 +10,8 @@ namespace Host
 		public static void RegisterScenes()
 		{
 			Engine.RegisterScene("Menu", Scenes.Menu);
+			Engine.RegisterScene("Game", Scenes.Game);
+			Engine.RegisterScene("Kit", Scenes.Kit);
 		}
 
 		public static void Main()

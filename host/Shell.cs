@@ -43,6 +43,7 @@ namespace Host
 					case "show": Show(); break;
 					case "phone": Application.isMobilePlatform = true; break;
 					case "ads": Advertisement.ready = args[0] == "ready"; break;
+					case "gizmos": Engine.drawGizmos = args[0] == "on"; break;
 					case "quit": return false;
 					default: output.WriteLine("unknown command: " + words[0]); break;
 				}
@@ -136,6 +137,7 @@ namespace Host
 				var v = new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
 				return type == typeof(Vector3) ? v : (object)(Vector2)v;
 			}
+			if (type == typeof(Quaternion)) return Quaternion.Euler((Vector3)Parse(s, typeof(Vector3)));
 			if (type == typeof(GameObject)) return FindObject(s);
 			if (typeof(Component).IsAssignableFrom(type)) return FindObject(s).GetComponent(type);
 			if (type == typeof(LayerMask)) return (LayerMask)int.Parse(s, Inv);
@@ -161,12 +163,15 @@ namespace Host
 		void Show()
 		{
 			output.WriteLine($"time {Format(Time.time)} s, timeScale {Format(Time.timeScale)}");
-			foreach (var root in Engine.AllObjects.Where(o => o.transform.parent == null && o.activeInHierarchy).ToArray())
-			{
-				if (root.name == "Canvas") { ShowUI(root.transform, 0); continue; }
-				var health = root.GetComponent<MobileFPS.IDamageable>();
-				output.WriteLine($"{root.name} at {Format(root.transform.position)}" + (health != null ? $" health {Format(health.health)}" : ""));
-			}
+			// effects and other objects without health that share a name are counted, not listed
+			foreach (var group in Engine.AllObjects.Where(o => o.transform.parent == null && o.activeInHierarchy).GroupBy(o => o.name).ToArray())
+				foreach (var root in group)
+				{
+					if (root.name == "Canvas") { ShowUI(root.transform, 0); continue; }
+					var health = root.GetComponent<MobileFPS.IDamageable>();
+					if (health == null && group.Count() > 1) { output.WriteLine($"{root.name} x{group.Count()}"); break; }
+					output.WriteLine($"{root.name} at {Format(root.transform.position)}" + (health != null ? $" health {Format(health.health)}" : ""));
+				}
 		}
 
 		void ShowUI(Transform t, int depth)

@@ -261,12 +261,11 @@ public class GamePlayUI : MonoBehaviour
 					watch2xPanel.SetActive (true);
 
 
-					// This doubles the score already on the finish panel, which comes from the
-					// Update pass that filled it. That score is 0 unless an earlier call in this
-					// scene set it. The doubled amount is added to funds in full, on top of
-					// anything credited later.
-					score *= 2;
+					// The score on the finish panel is credited once more here, and GoToMainMenu
+					// or RestartGame credit it again, so the run earns twice its score. The panel
+					// shows the doubled amount.
 					DBManager.IncreaseFunds ("MyMoney", score);
+					score *= 2;
 					finishPanel.score.text = score.ToString ();
 				}
 
@@ -493,6 +492,9 @@ public class GamePlayUI : MonoBehaviour
 						// 0 until the player taps.
 						DestroyZombies (player.position, 10f);
 						ContinueGameActive = true;
+						// The player kept on death comes back, and the next finish fills the panel again.
+						player.gameObject.SetActive (true);
+						gameFinished = false;
 					}
 
 				}
@@ -699,11 +701,11 @@ public class GamePlayUI : MonoBehaviour
 			break;
 
 		case GameStatus.Finished:
-			// The finish panel is filled only once per scene load. gameFinished is never reset
-			// here, so a second Finished after a continue keeps the first kill count and score
-			// text.
+			// The finish panel is filled once per finish, with the run's score; a continue resets
+			// gameFinished so the next finish fills it again.
 			if (gameFinished == false) {
 				ActiveCurrentPanel ();
+				score = (int)mytime + EnemysKill * 300;
 				finishPanel.enemysKill.text = EnemysKill.ToString ();
 				finishPanel.score.text = score.ToString ();
 				gameFinished = true;

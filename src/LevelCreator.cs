@@ -81,6 +81,7 @@ public class LevelCreator : MonoBehaviour {
 	}
 	// Use this for initialization
 	void Start () {
+		zombieCount = 0;
 		currentLevel = PlayerPrefs.GetInt("ChoosedLevel", 1);
 		InstatiateLevel();
 		// The fewer-zombies perk lowers the cap by 2, so the default 20 becomes 18.
@@ -92,8 +93,8 @@ public class LevelCreator : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Starts at most one spawn per frame until zombieCount reaches the cap. The static count
-		// is never reset here, so it carries over between scene loads.
+		// Starts at most one spawn per frame until zombieCount reaches the cap. Start resets the
+		// static count, so each game begins from none.
 		if (zombieCount < zombieNumber){
 			StartCoroutine(CreateZombie());
 		}

@@ -79,6 +79,7 @@ public class playercontroller : MonoBehaviour, IDamageable
 	private float airTime;
 	private bool prevGrounded;
 	public Transform Deadplayer;
+	private Transform deadplayerInstance;
 	public LayerMask mask;
 
 	public float health
@@ -114,6 +115,16 @@ public class playercontroller : MonoBehaviour, IDamageable
 		reference = new GameObject().transform;
 	}
 
+	// Also when Continue brings the player back: health is what Continue gives (100 = full).
+	void OnEnable()
+	{
+		hitpoints = maxhitpoints * PlayerControl.Health / 100f;
+		if (deadplayerInstance)
+		{
+			Destroy(deadplayerInstance.gameObject);
+		}
+	}
+
 	void Start()
 	{
 		if (MainMenuUI.vestActive == true)
@@ -138,7 +149,7 @@ public class playercontroller : MonoBehaviour, IDamageable
 		// Forward turned 90 degrees clockwise about the up axis. Forward (0,0,1) gives right
 		// (1,0,0).
 		right = new Vector3(forward.z, 0, -forward.x);
-		float sidemove = CrossPlatformInputManager.GetAxis("Horizontal");
+		float sidemove = CrossPlatformInputManager.GetAxis("Horizontal") + PlayerControl.HorizontalValue;
 		float upmove = CrossPlatformInputManager.GetAxis("Vertical");
 		CharacterController controller = GetComponent<CharacterController>();
 		playerrotate otherscript = GetComponent<playerrotate>();
@@ -257,13 +268,14 @@ public class playercontroller : MonoBehaviour, IDamageable
 			moveDirection.x = targetVelocity.x;
 		}
 
-		// Destroy takes effect after this frame, so the rest of Update still runs once.
+		// The player is kept, inactive, so Continue can bring it back; the rest of Update still
+		// runs once.
 		if (hitpoints <= 0f)
 		{
 			GamePlayUI.gameStatus = GameStatus.Finished;
 			myAudioSource.clip = diesound;
-			Instantiate(Deadplayer, transform.position, transform.rotation);
-			Destroy(gameObject);
+			deadplayerInstance = Instantiate(Deadplayer, transform.position, transform.rotation);
+			gameObject.SetActive(false);
 		}
 
 		// cam position

@@ -41,6 +41,7 @@ namespace MobileFPS
 		[Tooltip("How fast the monster turns towards its target (degrees per second).")]
 		protected float turnSpeed = 360f;
 
+		private float sightRange;
 		protected Transform thisTransform;
 		protected NavMeshAgent thisAgent;
 		protected AudioSource monsterAudio;
@@ -67,17 +68,19 @@ namespace MobileFPS
 			monsterAudio = GetComponent<AudioSource>();
 			thisTarget = GetComponent<Target>();
 			yield_timeBetweenUpdates = new WaitForSeconds(1f / updateRate);
+			// the monster sees as far as its trigger reaches
+			foreach (SphereCollider trigger in GetComponents<SphereCollider>())
+				if (trigger.isTrigger)
+					sightRange = trigger.radius;
 		}
 
 		// looks at the targets in the trigger: the current one, or else the closest, is the possible target;
 		// the detection meter fills while it is in sight and empties while not, and when full the possible
-		// target becomes the current one. a current target that left the trigger is given up.
+		// target becomes the current one
 		protected virtual void DetectTargets()
 		{
-			targetsInTrigger.RemoveAll(t => !t || !t.isActiveAndEnabled);
-			alliesInTrigger.RemoveAll(a => !a || !a.isActiveAndEnabled);
-			if (currentTarget && !targetsInTrigger.Contains(currentTarget))
-				currentTarget = null;
+			targetsInTrigger.RemoveAll(t => !t);
+			alliesInTrigger.RemoveAll(a => !a);
 
 			possibleTarget = currentTarget ? currentTarget : targetsInTrigger.OrderBy(t => Vector3.Distance(thisTransform.position, t.attackPoint)).FirstOrDefault();
 			targetInSight = possibleTarget && CanSee(possibleTarget);
@@ -97,13 +100,16 @@ namespace MobileFPS
 			}
 		}
 
-		// a target is in sight when a ray from the eyes reaches one of its detection points without hitting anything else
+		// a target is in sight when it is active and a ray from the eyes, no longer than the sight range, reaches
+		// one of its detection points without hitting anything else
 		private bool CanSee(Target target)
 		{
 			Vector3 eyes = thisTransform.position + Vector3.up * eyeHeight;
 			foreach (Transform point in target.detectionPoints)
 			{
 				Vector3 direction = point.position - eyes;
+				if (!target.isActiveAndEnabled || direction.magnitude > sightRange)
+					continue;
 				RaycastHit hit;
 				if (!Physics.Raycast(eyes, direction, out hit, direction.magnitude, sightMask, QueryTriggerInteraction.Ignore) || hit.transform.root == target.transform.root)
 					return true;
@@ -144,9 +150,12 @@ namespace MobileFPS
 				alliesInTrigger.Add(ally);
 		}
 
+		// the current target is kept when it leaves, so it can be chased until it is lost from sight
 		private void OnTriggerExit(Collider other)
 		{
-			targetsInTrigger.Remove(other.GetComponent<Target>());
+			Target target = other.GetComponent<Target>();
+			if (target != currentTarget)
+				targetsInTrigger.Remove(target);
 			alliesInTrigger.Remove(other.GetComponent<GeneralAI>());
 		}
 	}

@@ -115,7 +115,7 @@ namespace MobileFPS
 		private void GetInputFromTouch () 
 		{			
 			Touch fingerInfo = new Touch ();
-			// When no touch is on the right half, input keeps its previous value.
+			// When no touch is on the right half, input is zero and the view stops turning.
 			bool hasNewInfo = false;
 			
 			// Note > Loop through all the touches until we find a touch on the right half of the screen.
@@ -132,9 +132,12 @@ namespace MobileFPS
 				}
 			}
 			
-			// If no touch info was found, return.
+			// If no touch info was found, stop turning and return.
 			if (!hasNewInfo || fingerInfo.position.x < Screen.width * 0.5f)
+			{
+				input = Vector2.zero;
 				return;
+			}
 			
 			// Otherwise retrieve the delta position.
 			input = fingerInfo.deltaPosition;

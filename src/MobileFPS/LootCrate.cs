@@ -78,10 +78,10 @@ namespace MobileFPS
 
                     //Generate a perpendicular signed axis direction.
                     Vector3 perpendicularAxis = Vector3.Cross(upDir, direction);
-                    // The sign of the cross product's y says which side of the up axis the part
-                    // sits on. Parts are pushed along the crate's right axis, toward their own
-                    // side.
-                    var orientation = Mathf.Sign(perpendicularAxis.y);
+                    // The sign of the cross product along the crate's forward axis says which
+                    // side of the up axis the part sits on. Parts are pushed along the crate's
+                    // right axis, toward their own side.
+                    var orientation = Mathf.Sign(Vector3.Dot(perpendicularAxis, thisTransform.forward));
 
                     //Generate force direction using the right vector multiplied by the orientation.
                     var forceDirection = -thisTransform.right * orientation;

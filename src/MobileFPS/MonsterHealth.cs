@@ -96,6 +96,12 @@ namespace MobileFPS
 		// HealthChangeType value that will be triggered by the 'MonsterEventsReceiver' script
 		private void AddjustHealth(float amount, HealthChangeType changeType)
 		{
+			// A dead monster stays dead: no regeneration, and further hits change nothing.
+			if (_health == 0)
+			{
+				return;
+			}
+
 			float previousHealth = _health;
 			// Health is clamped to 0..100 whatever '_health' starts at, so a starting value above
 			// 100 is cut down on the first regeneration tick. Example: 90 + 25 restore gives 100,
@@ -106,9 +112,7 @@ namespace MobileFPS
 			// applied. Example: 10 health hit for 30 reports -10, not -30.
 			monsterEvents.TriggerHealthChange(_health - previousHealth, _health, changeType);
 
-			// Health at 0 fires 'OnDeath' on every adjust, and regeneration adds 0 each frame at 0
-			// health, so a dead monster keeps raising the event unless something stops this
-			// component.
+			// Health reaching 0 fires 'OnDeath' once; later adjusts return early above.
 			if (_health == 0)
 			{
 				monsterEvents.TriggerOnDeath();
@@ -136,7 +140,7 @@ namespace MobileFPS
 			}
 
 			m_HudText.NewText("+1", hudPoint, Color.red, 80, bl_Guidance.Up);
-			// Static counters shared by all monsters; each death event changes them by one.
+			// Static counters shared by all monsters; each death changes them by one.
 			GamePlayUI.EnemysKill++;
 			LevelCreator.zombieCount--;
 

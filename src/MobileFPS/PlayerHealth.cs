@@ -85,11 +85,11 @@ namespace MobileFPS
 
         /// <summary>
         /// Regeneration raises a health-change event every frame, even at full health when the
-        /// delta is 0. It also keeps running after death, so health rises above zero again.
+        /// delta is 0. It stops at death, so a dead player stays at zero.
         /// </summary>
         private void Update()
         {
-            if (regenerateHealth)
+            if (regenerateHealth && _health > 0)
                 AddjustHealth(healthRegenRate * Time.deltaTime, HealthChangeType.Regeneration);
         }
 
@@ -130,10 +130,10 @@ namespace MobileFPS
             // If currentHealth == 0
             // Then 
             // Player should die
-            if (_health == 0)
+            if (_health == 0 && holder > 0)
             {
-                // Death fires on each adjustment that lands on 0, including repeated damage while
-                // already at 0.
+                // Death fires once, on the adjustment that brings health to 0; more damage while
+                // already at 0 does not kill again.
                 playerEvents.TriggerOnDeath();
 
                 //If display messages is true and holder is greater than zero
@@ -166,7 +166,7 @@ namespace MobileFPS
 
         /// <summary>
         /// Damage scales linearly with the absolute vertical speed. With the defaults, 30 divided
-        /// by 60 times 100 gives 50 damage. It is not capped at maxFallDamage above maxDamageSpeed.
+        /// by 60 times 100 gives 50 damage. Above maxDamageSpeed it stays at maxFallDamage.
         /// </summary>
         private void HandleOnLand()
         {
@@ -177,7 +177,7 @@ namespace MobileFPS
             if (velocity > minDamageSpeed)
             {
                 //Calculate the ratio between the current velocity and the max damage speed
-                float distance = velocity / maxDamageSpeed;
+                float distance = Mathf.Min(velocity / maxDamageSpeed, 1f);
 
                 //Multiply that ratio with the maximum damage the player can take during a fall.
                 float damage = distance * maxFallDamage;

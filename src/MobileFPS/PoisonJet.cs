@@ -80,8 +80,10 @@ namespace MobileFPS
 		// this method will stop the jet from spawning new particles
 		public void StopJet()
 		{
-			// Only new emission stops; particles already in flight can still hit. 'currentTarget'
-			// is kept, so the jet keeps turning toward it.
+			// A start still waiting out its delay is cancelled too. Only new emission stops;
+			// particles already in flight can still hit. 'currentTarget' is kept, so the jet keeps
+			// turning toward it.
+			StopAllCoroutines();
 			jetParticles.Stop();
 
 			if (jetAudio)
@@ -93,8 +95,7 @@ namespace MobileFPS
 		// this method will add a delay between the triggering of the attack and the actual start of the jet
 		private IEnumerator StartJetWithDelay()
 		{
-			// If StopJet is called during this delay, the jet still starts afterwards, since the
-			// coroutine is never cancelled.
+			// StopJet during this delay cancels the start.
 			yield return new WaitForSeconds(startDelay);
 
 			jetParticles.Play();

@@ -319,9 +319,9 @@ namespace MobileFPS
 		// this method will be called when the 'MonsterEventsReceiver' script triggers the 'OnDeath' event
 		private void HandleDeath()
 		{
-			// This stops UpdateAI and any pending jet start, but does not stop a jet that is
-			// already running.
+			// This stops UpdateAI, and the jet is stopped so a dead spider does not keep spraying.
 			StopAllCoroutines();
+			poisonJet.StopJet();
 		}
 
 		private delegate bool BoolDelegate();

@@ -127,6 +127,12 @@ namespace MobileFPS
 
 			damageRange = new Vector2(minDamage, maxDamage);
 
+			// The slow-zombies perk halves the chasing speed.
+			if (MainMenuUI.slowZombieActive)
+			{
+				runSpeed /= 2f;
+			}
+
 			// initialize variables
 			movementLayer = UpdateIdle;
 			combatLayer = WaitForTargets;
@@ -277,9 +283,14 @@ namespace MobileFPS
 			// (e.g. assign the first waypoint and start the move towards it)
 			if (currentState != EnemyState.Patrol)
 			{
+				// After an attack from an unseen target (state None) the attacker's position is the
+				// waypoint; otherwise one of the close waypoints is.
+				if (currentState != EnemyState.None)
+				{
+					FindCloseWaypoints();
+					nextWaypoint = waypoints[UnityEngine.Random.Range(0, waypoints.Length)].position;
+				}
 				currentState = EnemyState.Patrol;
-				FindCloseWaypoints();
-				nextWaypoint = waypoints[UnityEngine.Random.Range(0, waypoints.Length)].position;
 
 				thisAgent.speed = walkSpeed;
 				thisAgent.stoppingDistance = 0;
