@@ -10,7 +10,9 @@ namespace Host
 	/// <summary>The builders the Game and Kit scenes share: monsters, props, weapons and their effects.</summary>
 	public static partial class Scenes
 	{
-		public const int MonsterLayer = 9;
+		public const int MonsterLayer = 9, IgnoreRaycast = 2;
+		/// <summary>What weapons hit: every layer but Ignore Raycast, where the hands' triggers are.</summary>
+		const int WeaponMask = ~(1 << IgnoreRaycast);
 
 		static GameObject Effect(string name) => Obj(name, Prefabs);
 
@@ -32,8 +34,7 @@ namespace Host
 			Add<NavMeshAgent>(go);
 			var animator = Animator(go, clips);
 			var audio = Add<AudioSource>(go);
-			Sphere(go, bodyRadius, center: new Vector3(0, bodyRadius, 0));
-			if (height > 2 * bodyRadius) Sphere(go, bodyRadius * 0.8f, center: new Vector3(0, height - bodyRadius * 0.8f, 0));
+			Add<CapsuleCollider>(go, new { radius = bodyRadius, height, center = new Vector3(0, height / 2, 0) });
 			Sphere(go, sightRadius, true);
 			Add<MonsterEvents>(go);
 			Add<MonsterHealth>(go, new { _surfaceType = skin, monsterAnimator = animator, monsterAudio = audio, deathClips = Clips(name + " death"), getHitClips = Clips(name + " hit 1", name + " hit 2") });
@@ -50,10 +51,11 @@ namespace Host
 		public static GameObject Zombie(string name, float sightRadius = 10)
 		{
 			var attack = Anim("Attack", 1.2f);
-			var go = Monster(name, 0.5f, 1.8f, sightRadius, SurfaceType.HumanSkin, Anim("Idle", 2), attack, Anim("Scream", 2), Anim("GetHit", 0.5f), Anim("Die", 2));
+			var go = Monster(name, 0.4f, 1.8f, sightRadius, SurfaceType.HumanSkin, Anim("Idle", 2), attack, Anim("Scream", 2), Anim("GetHit", 0.5f), Anim("Die", 2));
 			var hands = new[] { ("LeftHand", -0.3f), ("RightHand", 0.3f) }.Select(h =>
 			{
 				var hand = Obj(h.Item1, go.transform, new Vector3(h.Item2, 1.3f, 0.1f));
+				hand.layer = IgnoreRaycast;
 				attack.SetCurve(h.Item1, typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, 0.1f), new Keyframe(0.6f, 1f), new Keyframe(1.2f, 0.1f)));
 				return Add<Damager>(hand, new
 				{
@@ -171,7 +173,7 @@ namespace Host
 			var muzzle = Obj("MuzzleFlash", go.transform, new Vector3(0, 0, 0.5f));
 			var gun = Add<T>(go, new
 			{
-				weaponID = id, weaponName = name, targetCrosshair = crosshair, mask = -1,
+				weaponID = id, weaponName = name, targetCrosshair = crosshair, mask = WeaponMask,
 				muzzleFlash = Add<MeshRenderer>(muzzle, new { enabled = false }), muzzleFlashLight = Add<Light>(muzzle, new { enabled = false }),
 				hasTracer = true, tracerSpawnPoint = muzzle.transform, shellSpawnPoint = Obj("ShellPoint", go.transform).transform,
 				shooting = new ShootingSettings { shootingType = type, projectileDamage = damage, timeBetweenShots = timeBetweenShots },
@@ -188,7 +190,7 @@ namespace Host
 			var go = WeaponObject(name, parent, active, Anim("Show"), Anim("Attack", 0.6f));
 			var knife = Add<MeleeWeapon>(go, new
 			{
-				weaponID = id, weaponName = name, mask = -1, damageRange = new Vector2(damage * 0.8f, damage * 1.2f),
+				weaponID = id, weaponName = name, mask = WeaponMask, damageRange = new Vector2(damage * 0.8f, damage * 1.2f), maxAttackDistance = 1f,
 				attackClips = Clips("knife swing 1", "knife swing 2"), impactClip = Clip("knife impact")
 			});
 			Fill(knife, new { genericImpactFX = Effect("KnifeImpact"), genericCut = Effect("Cut"), humanImpactFX = Effect("BloodImpact"), spiderImpactFX = Effect("GreenBloodImpact") });

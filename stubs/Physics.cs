@@ -1,4 +1,4 @@
-// Stand-in for the engine's physics: sphere colliders, the character controller's capsule and flat
+// Stand-in for the engine's physics: sphere and upright capsule colliders, the character controller's capsule and flat
 // ground (TerrainCollider, a plane at its height); ray, sphere and overlap queries; rigidbodies with
 // gravity and forces; trigger enter/exit messages.
 using System;
@@ -51,6 +51,20 @@ namespace UnityEngine
 			a = b = transform.TransformPoint(center);
 			var s = transform.localScale;
 			r = radius * Math.Max(s.x, Math.Max(s.y, s.z));
+		}
+	}
+
+	/// <summary>An upright capsule (its direction is always the y axis).</summary>
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+		public float height = 2f;
+		internal override void Segment(out Vector3 a, out Vector3 b, out float r)
+		{
+			var p = transform.TransformPoint(center);
+			float half = Math.Max(height / 2 - radius, 0);
+			a = p - Vector3.up * half; b = p + Vector3.up * half; r = radius;
 		}
 	}
 
