@@ -122,7 +122,12 @@ namespace UnityEngine
 			(p.Value is int ? "int" : p.Value is float ? "float" : "string") + "\t" + p.Key + "\t" + Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
 
 		static T Get<T>(string key, T defaultValue) => Values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
-		static void Set(string key, object value) { Values[key] = value; Save(); }
+		static void Set(string key, object value)
+		{
+			if (Values.TryGetValue(key, out var old) && old.Equals(value)) return;
+			Values[key] = value;
+			Save();
+		}
 
 		public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
 		public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
