@@ -35,7 +35,9 @@ namespace Host
 			var animator = Animator(go, clips);
 			var audio = Add<AudioSource>(go);
 			Add<CapsuleCollider>(go, new { radius = bodyRadius, height, center = new Vector3(0, height / 2, 0) });
-			Sphere(go, sightRadius, true);
+			// the sight trigger sits on a child, so only the body is "flesh"; its messages reach the AI through the kinematic rigidbody
+			Add<Rigidbody>(go, new { isKinematic = true, useGravity = false });
+			Sphere(Obj("Senses", go.transform), sightRadius, true).gameObject.layer = IgnoreRaycast;
 			Add<MonsterEvents>(go);
 			Add<MonsterHealth>(go, new { _surfaceType = skin, monsterAnimator = animator, monsterAudio = audio, deathClips = Clips(name + " death"), getHitClips = Clips(name + " hit 1", name + " hit 2") });
 			Add<Target>(go, new

@@ -253,10 +253,15 @@ namespace UnityEngine
 			touching = now;
 		}
 
+		/// <summary>To each collider's object and, where it differs, to its rigidbody's object.</summary>
 		static void Send(string message, (Collider a, Collider b) pair)
 		{
-			pair.a.SendMessage(message, pair.b, SendMessageOptions.DontRequireReceiver);
-			pair.b.SendMessage(message, pair.a, SendMessageOptions.DontRequireReceiver);
+			foreach (var (to, other) in new[] { (pair.a, pair.b), (pair.b, pair.a) })
+			{
+				to.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+				var body = to.attachedRigidbody;
+				if (body && body.gameObject != to.gameObject) body.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+			}
 		}
 
 		static bool RayCapsule(Vector3 o, Vector3 d, Vector3 a, Vector3 b, float r, out float t)

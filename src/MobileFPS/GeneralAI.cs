@@ -68,10 +68,10 @@ namespace MobileFPS
 			monsterAudio = GetComponent<AudioSource>();
 			thisTarget = GetComponent<Target>();
 			yield_timeBetweenUpdates = new WaitForSeconds(1f / updateRate);
-			// the monster sees as far as its trigger reaches
-			foreach (SphereCollider trigger in GetComponents<SphereCollider>())
+			// the monster sees as far as its largest trigger reaches
+			foreach (SphereCollider trigger in GetComponentsInChildren<SphereCollider>())
 				if (trigger.isTrigger)
-					sightRange = trigger.radius;
+					sightRange = Mathf.Max(sightRange, trigger.radius);
 		}
 
 		// looks at the targets in the trigger: the current one, or else the closest, is the possible target;
