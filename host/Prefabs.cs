@@ -81,6 +81,7 @@ namespace Host
 			Add<ParticleSystem>(head);
 			var jet = Add<PoisonJet>(head, new { jetAudio = Add<AudioSource>(head, new { clip = Clip("poison jet"), loop = true }), jetParticles = head, thisTarget = go });
 			Add<Spider>(go, new { poisonJet = jet, attackClips = Clips("spider attack 1", "spider attack 2"), eyeHeight = 0.4f });
+			go.GetComponent<NavMeshAgent>().speed = 1.5f;
 			return go;
 		}
 
