@@ -21,14 +21,11 @@ namespace UnityEngine
 		public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
 	}
 
-	public enum KeyCode { None, Escape, Space, Return }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum KeyCode { None, Escape }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position, deltaPosition;
-		public TouchPhase phase;
 	}
 
 	/// <summary>Axes and held buttons stay as the host sets them; button presses, keys and touches last one frame
@@ -36,30 +33,28 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-		static readonly HashSet<string> held = new HashSet<string>(), pressed = new HashSet<string>(), released = new HashSet<string>();
+		static readonly HashSet<string> held = new HashSet<string>(), pressed = new HashSet<string>();
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		static readonly List<Touch> current = new List<Touch>();
 
 		public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0;
 		public static bool GetButton(string name) => held.Contains(name);
 		public static bool GetButtonDown(string name) => pressed.Contains(name);
-		public static bool GetButtonUp(string name) => released.Contains(name);
 		public static bool GetKey(KeyCode key) => keys.Contains(key);
 		public static Touch[] touches => current.ToArray();
-		public static int touchCount => current.Count;
 
 		public static void SetAxis(string name, float value) => axes[name] = value;
 		public static void SetButton(string name, bool down)
 		{
 			if (down) { held.Add(name); pressed.Add(name); }
-			else { held.Remove(name); released.Add(name); }
+			else held.Remove(name);
 		}
 		public static void PressKey(KeyCode key) => keys.Add(key);
-		public static void AddTouch(Vector2 position, Vector2 delta) => current.Add(new Touch { fingerId = current.Count, position = position, deltaPosition = delta, phase = TouchPhase.Moved });
+		public static void AddTouch(Vector2 position, Vector2 delta) => current.Add(new Touch { position = position, deltaPosition = delta });
 
 		internal static void EndFrame(bool fixedRan)
 		{
-			pressed.Clear(); released.Clear(); keys.Clear();
+			pressed.Clear(); keys.Clear();
 			if (fixedRan) current.Clear();
 		}
 		internal static void Reset() { axes.Clear(); held.Clear(); EndFrame(true); }
@@ -131,10 +126,8 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
 		public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
-		public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
 		public static void SetInt(string key, int value) => Set(key, value);
 		public static void SetFloat(string key, float value) => Set(key, value);
-		public static void SetString(string key, string value) => Set(key, value);
 		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
