@@ -14,7 +14,15 @@ namespace Host
 		/// <summary>What weapons hit: every layer but Ignore Raycast, where the hands' triggers are.</summary>
 		const int WeaponMask = ~(1 << IgnoreRaycast);
 
-		static GameObject Effect(string name) => Obj(name, Prefabs);
+		/// <summary>An effect prefab, made (and set up) once per scene and shared by whatever spawns it.</summary>
+		static GameObject Effect(string name, System.Action<GameObject> setup = null)
+		{
+			var found = Prefabs.Find(name);
+			if (found) return found.gameObject;
+			var go = Obj(name, Prefabs);
+			setup?.Invoke(go);
+			return go;
+		}
 
 		static void Ground() => Add<TerrainCollider>(Obj("Ground"));
 
@@ -145,8 +153,9 @@ namespace Host
 		/// <summary>The shared props placed in a scene, in a row along x from the given point.</summary>
 		static void Props(Vector3 at)
 		{
-			Object.Instantiate(Barrel(), at, Quaternion.identity).name = "Barrel1";
-			Object.Instantiate(Barrel(), at + new Vector3(1, 0, 0), Quaternion.identity).name = "Barrel2";
+			var barrel = Barrel();
+			Object.Instantiate(barrel, at, Quaternion.identity).name = "Barrel1";
+			Object.Instantiate(barrel, at + new Vector3(1, 0, 0), Quaternion.identity).name = "Barrel2";
 			Object.Instantiate(Crate(), at + new Vector3(4, 0, 0), Quaternion.identity).name = "Crate1";
 			Object.Instantiate(Rotator(), at + new Vector3(6, 2, 0), Quaternion.identity).name = "Rotator1";
 			Object.Instantiate(Gizmo(), at + new Vector3(7, 1, 0), Quaternion.identity).name = "Gizmo1";
@@ -158,7 +167,7 @@ namespace Host
 		{
 			genericImpactFX = Effect("BulletImpact"), genericBulletHole = Effect("BulletHole"), humanImpactFX = Effect("BloodImpact"),
 			spiderImpactFX = Effect("GreenBloodImpact"), tracerPrefab = Effect("Tracer").transform,
-			shellPrefab = Add<Rigidbody>(Effect("Shell"))
+			shellPrefab = Effect("Shell", shell => Add<Rigidbody>(shell)).GetComponent<Rigidbody>()
 		};
 
 		static GameObject WeaponObject(string name, Transform parent, bool active, params AnimationClip[] clips)
@@ -184,7 +193,7 @@ namespace Host
 				reloadSounds = new[] { new ReloadSound { delay = 0.5f, clip = Clip("clip out") }, new ReloadSound { delay = 1f, clip = Clip("clip in") } }
 			});
 			Fill(gun, Effects());
-			if (gun is ShotgunWeapon) Fill(gun, new { hasPump = true, pumpClip = Clip("pump"), shellInsertClip = Clip("shell insert"), _clipSize = clip, _stockSize = clip * 4 });
+			if (gun is ShotgunWeapon) Fill(gun, new { hasPump = true, pumpClip = Clip("pump"), shellInsertClip = Clip("shell insert"), _stockSize = clip * 4 });
 			return gun;
 		}
 
