@@ -67,6 +67,8 @@ namespace Host
 				var hand = Obj(h.Item1, go.transform, new Vector3(h.Item2, 1.3f, 0.1f));
 				hand.layer = IgnoreRaycast;
 				attack.SetCurve(h.Item1, typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, 0.1f), new Keyframe(0.6f, 1f), new Keyframe(1.2f, 0.1f)));
+				// the swing also comes down, so it reaches a crouched player
+				attack.SetCurve(h.Item1, typeof(Transform), "localPosition.y", new AnimationCurve(new Keyframe(0, 1.3f), new Keyframe(0.6f, 0.8f), new Keyframe(1.2f, 1.3f)));
 				return Add<Damager>(hand, new
 				{
 					damageTrigger = Sphere(hand, 0.25f, true), targetAnimator = go, thisTarget = go,

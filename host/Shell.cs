@@ -86,7 +86,8 @@ namespace Host
 			var (c, rest) = Target(path, path.Count(ch => ch == '.') == 2);
 			var method = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == rest[0] && m.GetParameters().Length == args.Length)
 				?? throw new ArgumentException($"{c.GetType().Name} has no {rest[0]} taking {args.Length} arguments");
-			var values = method.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
+			// a ref parameter is given as a value of its element type
+			var values = method.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType)).ToArray();
 			var result = method.Invoke(c, values);
 			if (method.ReturnType != typeof(void)) output.WriteLine(Format(result));
 		}
@@ -123,7 +124,8 @@ namespace Host
 		{
 			if (go.GetComponent<Toggle>() is Toggle t) t.isOn = bool.Parse(value);
 			else if (go.GetComponent<Slider>() is Slider s) s.value = Number(value);
-			else throw new ArgumentException(go.name + " is neither a toggle nor a slider");
+			// any other object is shown or hidden, as a close button does
+			else go.SetActive(bool.Parse(value));
 		}
 
 		static object Parse(string s, Type type)

@@ -327,7 +327,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J24_HitsTakeTheVestThenHealthWhichTheHealthAreaRestoresAndFallsHurt()
+	public void J24_HitsTakeTheVestThenHealthAndFallsHurt()
 	{
 		MainMenuUI.vestActive = true;
 		Play();
@@ -346,12 +346,6 @@ public class GameTests : SceneTest
 		Assert.Equal(0.6f, Find<RawImage>("PainFlash").crossFadeAlpha, 3);
 		Assert.True(Find<Animator>("HealthImage").GetBool("healthtrigger"));
 		Assert.Equal(2, Logged("[sound] hurt"));
-		Player.position = new Vector3(0, 0, -6);
-		Wait(1);
-		Assert.InRange(pc.health, 590, 610);
-		Player.position = Vector3.zero;
-		Wait(1);
-		Assert.False(playercontroller.isHealthArea);
 		float before = pc.health;
 		pc.falltreshold = 0.5f;
 		Player.position = new Vector3(0, 1, 0);

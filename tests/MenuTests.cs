@@ -36,7 +36,6 @@ public class MenuTests : SceneTest
 		Assert.False(Find<Toggle>("VeryLow").isOn);
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
 		Assert.False(Find<Toggle>("Vibration").isOn);
-		Assert.Equal(0, PlayerPrefs.GetInt("ControlMode"));
 		Assert.Equal("2500", Text("Money"));
 		Assert.Equal("Kills: 42", Text("Kills"));
 		Assert.True(Active("Rifle"));

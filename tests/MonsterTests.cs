@@ -269,5 +269,17 @@ public class MonsterTests : SceneTest
 		animator.SetTrigger("Attack");
 		Wait(0.6f);
 		Assert.Equal(100, Find<MonsterHealth>("Spider").health);
+		Place("Spider", 60, 0, 60);
+		var move = Find<PlayerMovement>("Player");
+		move.tryCrouch = true;
+		Wait(0.05f);
+		move.tryCrouch = false;
+		Wait(0.5f);
+		Assert.Equal(1, Find<CharacterController>("Player").height);
+		Place("Player", 0, 0, 7.1f);
+		hits.Clear();
+		animator.SetTrigger("Attack");
+		Wait(0.6f);
+		Assert.NotEmpty(hits);
 	}
 }

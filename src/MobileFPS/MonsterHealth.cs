@@ -140,7 +140,7 @@ namespace MobileFPS
 			}
 
 			m_HudText.NewText("+1", hudPoint, Color.red, 80, bl_Guidance.Up);
-			// Static counters shared by all monsters; each death changes them by one.
+			// Static counters shared by all monsters; each death event changes them by one.
 			GamePlayUI.EnemysKill++;
 			LevelCreator.zombieCount--;
 
