@@ -207,6 +207,15 @@ public class KitTests : SceneTest
 		Assert.Equal(0, Health.health);
 		Assert.Equal("Rest in peace!", Text("Message"));
 		Assert.Equal(1, Logged("[sound] player death"));
+		Press(() => Find<PlayerEvents>("Player").TriggerOnRespawn());
+		Assert.Equal(100, Health.health);
+		Assert.False(Active("Blood"));
+		Assert.True(CameraState("StandUp"));
+		Health.ReceiveDamage(30);
+		Wait(1);
+		Assert.Equal(71, Health.health, 1);
+		Health.ReceiveDamage(100);
+		Assert.Equal(2, Logged("[sound] player death"));
 	}
 
 	[Fact]

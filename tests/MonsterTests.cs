@@ -64,8 +64,16 @@ public class MonsterTests : SceneTest
 		Assert.True(Time.time > 2.6f);
 		Until(() => State(Zombie) == EnemyState.Attack, 4);
 		Assert.True(Vector3.Distance(Obj("Zombie").transform.position, Player.attackPoint) < 2.3f);
+		Assert.Equal(1, Logged("[sound] zombie attack"));
 		Wait(1.5f);
 		Assert.NotEmpty(hits);
+		Assert.Equal(2, Logged("[sound] zombie attack"));
+		Find<PlayerHealth>("Player").ReceiveDamage(500);
+		Wait(1);
+		Assert.Null(Zombie.currentTarget);
+		int count = hits.Count;
+		Wait(3);
+		Assert.Equal(count, hits.Count);
 	}
 
 	[Fact]
@@ -179,6 +187,10 @@ public class MonsterTests : SceneTest
 		Assert.Equal(1, Logged("[sound] poison jet from Jet"));
 		Assert.InRange(hits.Count, 4, 8);
 		Assert.All(hits, h => Assert.Equal(-5, h));
+		Find<PlayerHealth>("Player").ReceiveDamage(500);
+		Wait(1);
+		Assert.Null(Find<Spider>("Spider").currentTarget);
+		Assert.False(Find<ParticleSystem>("Jet").isPlaying);
 	}
 
 	[Fact]

@@ -12,6 +12,12 @@ namespace MobileFPS
 		public event Action<Weapon> OnWeaponAttack;
 		public event Action<IAmmoHandler> OnWeaponAmmoChanged;
 
+		public void TriggerOnRespawn()
+		{
+			if (OnRespawn != null)
+				OnRespawn();
+		}
+
 		public void TriggerOnWeaponEquipped(Weapon weapon)
 		{
 			if (OnWeaponEquipped != null)

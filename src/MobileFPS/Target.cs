@@ -28,9 +28,9 @@ namespace MobileFPS
         IDamageable iDamageable;
         HashSet<Collider> allColliders;
         /// <summary>
-        /// Always reports alive.
+        /// Alive while its IDamageable's health is above 0.
         /// </summary>
-        public bool isAlive => true;
+        public bool isAlive => iDamageable.health > 0;
 
         private void Awake()
         {

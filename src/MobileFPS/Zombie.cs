@@ -422,6 +422,7 @@ namespace MobileFPS
 				thisAnimator.SetTrigger("Attack");
 				nextAttackFinishTime = Time.time + attackDuration;
 				rotateTowardsTarget = true;
+				PlayAttackAudio();
 			}
 
 			// if the attack has expired
@@ -437,6 +438,7 @@ namespace MobileFPS
 				{
 					thisAnimator.SetTrigger("Attack");
 					nextAttackFinishTime = Time.time + attackDuration;
+					PlayAttackAudio();
 				}
 			}
 
