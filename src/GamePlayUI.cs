@@ -597,6 +597,7 @@ public class GamePlayUI : MonoBehaviour
 			gamePanels.Wvideo.SetActive (false);
 			gamePanels.Finish.SetActive (false);
 			gamePanels.Weapons.SetActive (false);
+			gamePanels.TapToStart.SetActive (false);
 
 			click.mute = false;
 

@@ -27,6 +27,7 @@ public class LevelCreator : MonoBehaviour {
 	/// </summary>
 	public IEnumerator CreateZombie() {
 		zombieCount++;
+		int spawnNumber = zombieCount;
 		// Needs at least one object tagged Waypoint; otherwise Range returns 0 and indexing the
 		// empty array throws.
 		int rndTemp = UnityEngine.Random.Range(0, spawnPositions.Length);
@@ -41,11 +42,11 @@ public class LevelCreator : MonoBehaviour {
 								Quaternion.Euler(0, 0,0)) as GameObject;
 		// From the 11th spawn on, zombies get more health (2 per spawn, so 24 at spawn 12) and
 		// more damage (1 per spawn). Prefab index 5 gets no damage bonus.
-		if (zombieCount > 10){
-			InstZombie.GetComponent<MobileFPS.MonsterHealth>().RestoreHealth((int)zombieCount*2);
+		if (spawnNumber > 10){
+			InstZombie.GetComponent<MobileFPS.MonsterHealth>().RestoreHealth((int)spawnNumber*2);
 			if (rndZombie != 5){
-				InstZombie.GetComponent<MobileFPS.Zombie>().minDamage += (int)zombieCount;
-				InstZombie.GetComponent<MobileFPS.Zombie>().maxDamage += (int)zombieCount;
+				InstZombie.GetComponent<MobileFPS.Zombie>().minDamage += (int)spawnNumber;
+				InstZombie.GetComponent<MobileFPS.Zombie>().maxDamage += (int)spawnNumber;
 			}
 		}
 	}

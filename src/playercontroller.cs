@@ -206,9 +206,9 @@ public class playercontroller : MonoBehaviour, IDamageable
 					Ray crouchray = new Ray(transform.position, Vector3.up);
 					RaycastHit hit;
 					hit = new RaycastHit();
-					// While crouching is false, a press stands up only if nothing on mask is
-					// within 1.8 units overhead. The flag flips on every press either way.
-					if (!Physics.Raycast(crouchray, out hit, 1.8f, mask) && crouching == false)
+					// While crouching, a press stands up only if nothing on mask is within 1.8
+					// units overhead; the flag changes only in the branch that ran.
+					if (!Physics.Raycast(crouchray, out hit, 1.8f, mask) && crouching == true)
 					{//stand up
 						animator.SetBool("crouch", false);
 						canrun = true;
@@ -220,8 +220,9 @@ public class playercontroller : MonoBehaviour, IDamageable
 						cameranextposition = camerahighposition;
 						canclimb = true;
 						speed = normalspeed;
+						crouching = false;
 					}
-					else if (crouching == true)
+					else if (crouching == false)
 					{// it seats
 						animator.SetBool("crouch", true);
 						canrun = false;
@@ -231,8 +232,8 @@ public class playercontroller : MonoBehaviour, IDamageable
 						cameranextposition = cameralowposition;
 						canclimb = false;
 						speed = crouchspeed;
+						crouching = true;
 					}
-					crouching = !crouching;
 				}
 
 				// JUMP

@@ -117,7 +117,7 @@ public class GameTests : SceneTest
 		Assert.Equal(1, Time.timeScale);
 		var weapons = Find<weaponselector>("Player").weapons;
 		Assert.Equal(new[] { "Rifle" }, weapons.Where(w => w.gameObject.activeSelf).Select(w => w.name));
-		Assert.True(Active("Game"));
+		Assert.True(Active("Game") && !Active("TapToStart"));
 		Assert.Equal("2.0 sec", Text("Time"));
 		Assert.Equal("0", Text("Kills"));
 	}
@@ -125,7 +125,7 @@ public class GameTests : SceneTest
 	[Fact]
 	public void J16_ZombiesRiseAtTheSpawnPointsUpToTheCapStrongerAfterTheTenth()
 	{
-		foreach (var cap in new[] { 10, 11 })
+		foreach (var cap in new[] { 10, 12 })
 		{
 			Load("Game");
 			var spawns = GameObject.FindGameObjectsWithTag("Waypoint").Select(o => o.transform.position).ToArray();
@@ -138,7 +138,9 @@ public class GameTests : SceneTest
 			Wait(0.4f);
 			Assert.Equal(cap, Monsters.Length);
 			Assert.All(Monsters, m => Assert.Contains(spawns, p => (p - m.transform.position).magnitude < 0.5f));
-			Assert.All(Monsters.Select(m => m.GetComponent<Zombie>()).Where(z => z), z => Assert.Equal(cap > 10 ? 26 : 15, z.minDamage));
+			var zombies = Monsters.Select((m, i) => (zombie: m.GetComponent<Zombie>(), spawn: i + 1)).Where(z => z.zombie).ToArray();
+			Assert.Contains(zombies, z => z.spawn > 10 || cap == 10);
+			Assert.All(zombies, z => Assert.Equal(z.spawn > 10 ? 15 + z.spawn : 15, z.zombie.minDamage));
 			Wait(3);
 			Assert.Equal(cap, Monsters.Length);
 		}
@@ -174,9 +176,14 @@ public class GameTests : SceneTest
 		Assert.True(Player.position.y > 0.1f);
 		Wait(1);
 		Assert.Equal(0, Player.position.y, 3);
-		for (int i = 0; i < 2; i++) { Input.SetButton("Crouch", true); Wait(0.02f); Input.SetButton("Crouch", false); }
+		System.Func<float> crouch = () => { Input.SetButton("Crouch", true); Wait(0.02f); Input.SetButton("Crouch", false); Wait(0.1f); return Find<CharacterController>("Player").height; };
+		Assert.Equal(1, crouch());
+		var beam = Sphere(Host.Build.Obj("Beam", null, Player.position + Vector3.up * 1.6f), 0.4f);
+		Assert.Equal(1, crouch());
+		beam.transform.position += Vector3.up * 10;
+		Assert.Equal(2, crouch());
+		Assert.Equal(1, crouch());
 		Wait(1);
-		Assert.Equal(1, Find<CharacterController>("Player").height);
 		Assert.InRange(Obj("Camera").transform.localPosition.y, 0.85f, 0.95f);
 		at = Player.position;
 		Input.SetAxis("Vertical", 1);
