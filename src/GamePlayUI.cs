@@ -714,7 +714,7 @@ public class GamePlayUI : MonoBehaviour
 			// Time slows toward zero at half a unit per real second, so from 1 the world stops
 			// after about two seconds. The game stays in Finished meanwhile, so this runs every
 			// frame until something else changes the state.
-			Time.timeScale = Mathf.MoveTowards (Time.timeScale, 0, Time.deltaTime / 2f);
+			Time.timeScale = Mathf.MoveTowards (Time.timeScale, 0, Time.unscaledDeltaTime / 2f);
 
 			break;
 		// In every state other than Playing, WVideo and Finished, input is forced off each frame

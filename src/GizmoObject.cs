@@ -14,6 +14,6 @@ public class GizmoObject : MonoBehaviour
 		Gizmos.DrawRay(transform.position, pos);
 		Matrix4x4 rotationMatrix = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one * GSize);
 		Gizmos.matrix = rotationMatrix;
-		Gizmos.DrawCube(Vector3.zero, Vector3.one * GSize);
+		Gizmos.DrawCube(Vector3.zero, Vector3.one);
 	}
 }

@@ -270,11 +270,12 @@ public class playercontroller : MonoBehaviour, IDamageable
 		}
 
 		// The player is kept, inactive, so Continue can bring it back; the rest of Update still
-		// runs once.
+		// runs once. The death sound plays at its place, as its own source goes quiet with it.
 		if (hitpoints <= 0f)
 		{
 			GamePlayUI.gameStatus = GameStatus.Finished;
 			myAudioSource.clip = diesound;
+			AudioSource.PlayClipAtPoint(diesound, transform.position);
 			deadplayerInstance = Instantiate(Deadplayer, transform.position, transform.rotation);
 			gameObject.SetActive(false);
 		}

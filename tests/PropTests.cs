@@ -96,7 +96,7 @@ public class PropTests : SceneTest
 		Wait(0.1f);
 		var lines = log.Where(l => l.StartsWith("[gizmo]")).Select(l => l.Replace("-0.00", "0.00")).ToArray();
 		const string red = " RGBA(1.000, 0.000, 0.000, 1.000)";
-		string ray = "[gizmo] ray from (-5.00, 1.00, -8.00) along (0.00, 0.00, -0.50)" + red, cube = "[gizmo] cube at (-5.00, 1.00, -8.00) size (0.25, 0.25, 0.25)" + red;
+		string ray = "[gizmo] ray from (-5.00, 1.00, -8.00) along (0.00, 0.00, -0.50)" + red, cube = "[gizmo] cube at (-5.00, 1.00, -8.00) size (0.50, 0.50, 0.50)" + red;
 		Assert.Equal(new[] { ray, cube, ray, cube }, lines);
 	}
 
