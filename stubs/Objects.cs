@@ -166,6 +166,7 @@ namespace UnityEngine
 		}
 		public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; coroutines.Clear(); }
 		public void InvokeRepeating(string method, float time, float repeatRate) => invokes.Add((method, Time.time + time, repeatRate));
+		public void CancelInvoke(string method) => invokes.RemoveAll(i => i.method == method);
 	}
 
 	public class YieldInstruction { }

@@ -123,6 +123,9 @@ public class KitTests : SceneTest
 		Assert.InRange(Player.position.x, 0.15f, 0.45f);
 		Assert.Equal(1, lands);
 		Assert.Equal(100, Health.health);
+		Obj("Ground").transform.position = new Vector3(0, -5, 0);
+		Wait(0.1f);
+		Assert.InRange(Player.position.y, -0.1f, -0.05f);
 	}
 
 	[Fact]
@@ -433,5 +436,13 @@ public class KitTests : SceneTest
 		Wait(0.5f);
 		Assert.InRange(ZombieHealth, 64, 76.5f);
 		Assert.Equal(1, Logged("[sound] knife impact"));
+		zombie.position = new Vector3(50, 0, 50);
+		var beam = Obj("Beam").transform;
+		beam.position = new Vector3(0.6f, 1.3f, 1.2f);
+		Wait(0.6f);
+		Assert.True(knife.TryAttack(false));
+		Wait(0.5f);
+		var cut = Engine.AllObjects.Single(o => o.name == "Cut(Clone)").transform;
+		Assert.InRange(Vector3.Angle(cut.forward, cut.position - beam.position), 0, 1);
 	}
 }

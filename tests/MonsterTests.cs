@@ -55,6 +55,7 @@ public class MonsterTests : SceneTest
 		Load("Kit");
 		Place("Spider", 60, 0, 60);
 		Set(Zombie, "screamOdds", 1);
+		Set(Zombie, "walkSpeed", 4f);
 		var hits = PlayerHits();
 		Wait(1);
 		Assert.Equal(EnemyState.Scream, State(Zombie));
@@ -74,6 +75,21 @@ public class MonsterTests : SceneTest
 		int count = hits.Count;
 		Wait(3);
 		Assert.Equal(count, hits.Count);
+		Until(() => State(Zombie) == EnemyState.Idle && Obj("Zombie").transform.position.z > 10, 10);
+	}
+
+	[Fact]
+	public void J31_Fault_NoMoanCutsTheScreamOrComesFromTheDead()
+	{
+		Load("Kit");
+		Place("Spider", 60, 0, 60);
+		Set(Zombie, "screamOdds", 1);
+		Set(Zombie, "screamDuration", 10f);
+		Wait(8);
+		Assert.Equal(EnemyState.Scream, State(Zombie));
+		Find<MonsterHealth>("Zombie").ReceiveDamage(1000);
+		Wait(10);
+		Assert.Equal(0, Logged("[sound] zombie moan"));
 	}
 
 	[Fact]
@@ -191,6 +207,7 @@ public class MonsterTests : SceneTest
 		Wait(1);
 		Assert.Null(Find<Spider>("Spider").currentTarget);
 		Assert.False(Find<ParticleSystem>("Jet").isPlaying);
+		Until(() => State(Find<Spider>("Spider")) == EnemyState.Idle && Obj("Spider").transform.position.z > 10, 20);
 	}
 
 	[Fact]
@@ -204,6 +221,18 @@ public class MonsterTests : SceneTest
 		Wait(2);
 		Assert.False(Find<ParticleSystem>("Jet").isPlaying);
 		Assert.Equal(count, hits.Count);
+	}
+
+	[Fact]
+	public void Fault_ASpiderWhoseTargetIsGoneStopsItsJetAndWaits()
+	{
+		SpiderAttacking();
+		Wait(1);
+		Assert.True(Find<ParticleSystem>("Jet").isPlaying);
+		UnityEngine.Object.Destroy(Player);
+		Wait(1);
+		Assert.False(Find<ParticleSystem>("Jet").isPlaying);
+		Assert.NotEqual(EnemyState.Attack, State(Find<Spider>("Spider")));
 	}
 
 	[Fact]
@@ -233,6 +262,9 @@ public class MonsterTests : SceneTest
 		Assert.Equal(1, Logged("[sound] Zombie hit"));
 		Wait(2);
 		Assert.InRange(health.health, 71.9f, 72.1f);
+		Set(health, "getHitClips", new AudioClip[0]);
+		health.ReceiveDamage(20);
+		Assert.InRange(health.health, 51.9f, 52.1f);
 	}
 
 	[Fact]

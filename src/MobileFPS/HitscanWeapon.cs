@@ -274,7 +274,7 @@ namespace MobileFPS
                     ray = Camera.main.ScreenPointToRay(crosshairPos);
                 }
                 if (hasTracer)//Do we need to spawn a tracer?
-                    TrySpawnTracer(tracerSpawnPoint.position, ray.direction);
+                    TrySpawnTracer(tracerSpawnPoint ? tracerSpawnPoint.position : Vector3.zero, ray.direction);
                 RaycastHit hitInfo;
                 // Triggers are ignored so trigger volumes do not stop bullets.
                 if (Physics.Raycast(ray, out hitInfo, shooting.maxDistance, (int)mask, QueryTriggerInteraction.Ignore))
@@ -294,12 +294,12 @@ namespace MobileFPS
                         else if (hitDamageable.surfaceType == SurfaceType.HumanSkin)
                         {
                             impactEffect = humanImpactFX;
-                            hitHole = null;
+                            hitHole = humanBulletHole;
                         }
                         else if (hitDamageable.surfaceType == SurfaceType.SpiderSkin)
                         {
                             impactEffect = spiderImpactFX;
-                            hitHole = null;
+                            hitHole = spiderBulletHole;
                         }
                     }
                     else//We didn't hit a damageable object, just instantiate generic bullet hole

@@ -90,12 +90,12 @@ namespace MobileFPS
                     else if (hitDamageable.surfaceType == SurfaceType.HumanSkin)
                     {
                         impactEffect = humanImpactFX;
-                        cut = null;
+                        cut = humanCut;
                     }
                     else if (hitDamageable.surfaceType == SurfaceType.SpiderSkin)
                     {
                         impactEffect = spiderImpactFX;
-                        cut = null;
+                        cut = spiderCut;
                     }
                 }
                 else//We didn't hit a damageable object, just instantiate generic cut
@@ -111,7 +111,7 @@ namespace MobileFPS
                 {
                     // Random spin of up to 60 degrees each way around the normal so repeated cuts
                     // do not look alike.
-                    Quaternion cutRotation = Quaternion.LookRotation(hitInfo.normal) * Quaternion.AngleAxis(Random.Range(-60f, 60f), hitInfo.normal);
+                    Quaternion cutRotation = Quaternion.LookRotation(hitInfo.normal) * Quaternion.AngleAxis(Random.Range(-60f, 60f), Vector3.forward);
                     // Larger surface push than the bullet hole, at 0.01.
                     var cutObj = Instantiate(cut, hitInfo.point + (hitInfo.normal * 0.01f), cutRotation);
                     cutObj.transform.SetParent(hitInfo.transform);//This is very important! What that does is parent the newly created cut to the object that was hit.

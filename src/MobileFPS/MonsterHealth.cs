@@ -123,9 +123,11 @@ namespace MobileFPS
 				if (amount < -15)
 				{
 					monsterAnimator.SetTrigger("GetHit");
-					// Throws if 'getHitClips' is empty, because Random.Range(0, 0) returns 0 and
-					// index 0 does not exist.
-					monsterAudio.PlayOneShot(getHitClips[UnityEngine.Random.Range(0, getHitClips.Length)]);
+					// as with the death clips, a hit clip is played only if there are any
+					if (getHitClips.Length > 0)
+					{
+						monsterAudio.PlayOneShot(getHitClips[UnityEngine.Random.Range(0, getHitClips.Length)]);
+					}
 				}
 			}
 		}

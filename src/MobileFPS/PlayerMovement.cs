@@ -44,6 +44,7 @@ namespace MobileFPS
         private float uncrouchedHeight;
         private float currentSpeed;
         private float targetSpeed;
+        private bool groundedLastTick;
 
         private void Awake()
         {
@@ -125,6 +126,7 @@ namespace MobileFPS
             currentDirection = Vector3.Lerp(currentDirection, targetDirection, (1 / movement.inertiaFactor) * Time.fixedDeltaTime);
 
             //Project the new direction onto the ground so we can follow the terrains height.
+            groundNormal = SphereCast(CastDirection.Below, (uncrouchedHeight / 2f)).normal;
             currentDirection = Vector3.ProjectOnPlane(currentDirection, groundNormal);
 
             //Set the final velocity vector variable, to the redefined current direction multiplied by the current speed.
@@ -159,8 +161,9 @@ namespace MobileFPS
                 }
 
                 // On the first airborne tick, the stick-to-ground speed is cleared so walking off
-                // a ledge starts the fall from zero.
-                if (previouslyGrounded)
+                // a ledge starts the fall from zero. 'previouslyGrounded' is already updated each
+                // frame, so the last physics tick's value is used; a jump keeps its impulse.
+                if (groundedLastTick && !isJumping)
                 {
                     yVelocity.y = 0;
                 }
@@ -169,6 +172,8 @@ namespace MobileFPS
             }
             else
                 airControlVelocity = Vector3.zero;
+
+            groundedLastTick = isGrounded;
         }
 
         private void UpdateJump()

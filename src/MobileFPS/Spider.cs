@@ -141,6 +141,8 @@ namespace MobileFPS
 				// here.
 				nextWaypoint = waypoints[UnityEngine.Random.Range(0, waypoints.Length)].position;
 
+				// Undoes the Stop() of an attack that ended with the target's death.
+				thisAgent.Resume();
 				thisAgent.speed = movementSpeed;
 				thisAgent.stoppingDistance = 0;
 				thisAgent.SetDestination(nextWaypoint);
@@ -224,6 +226,16 @@ namespace MobileFPS
 		// this method will cause the spider to attack nearby for a while before trying to see if a target is close enough
 		private bool UpdateAttack()
 		{
+			// if there is no target left to attack (all the attackable targets left the trigger volume), stop the jet and
+			// the turn, and switch to the waiting state
+			if (!currentTarget)
+			{
+				combatLayer = WaitForTargets;
+				rotateTowardsTarget = false;
+				poisonJet.StopJet();
+				return false;
+			}
+
 			// if this is the first frame of the attack state, change the state
 			// and set some parameters for the attack state
 			// (e.g. stop the navmesh agent, call the attack trigger and save the time when the state should expire)
@@ -240,13 +252,6 @@ namespace MobileFPS
 				poisonJet.StartJet(currentTarget.transform);
 
 				PlayAttackClip();
-			}
-
-			// if there is no target left to attack (all the attackable targets left the trigger volume), switch to the waiting state
-			if (!currentTarget)
-			{
-				combatLayer = WaitForTargets;
-				return false;
 			}
 
 			// if the attack has expired

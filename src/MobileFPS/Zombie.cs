@@ -109,6 +109,12 @@ namespace MobileFPS
 
 		private void PlayMoan()
 		{
+			// a moan would cut off the scream clip, so none is played while screaming
+			if (currentState == EnemyState.Scream)
+			{
+				return;
+			}
+
 			monsterAudio.clip = moanClips[UnityEngine.Random.Range(0, moanClips.Length)];
 			monsterAudio.Play();
 		}
@@ -205,9 +211,7 @@ namespace MobileFPS
 		private void Update()
 		{
 			float speed = thisAgent.velocity.magnitude;
-			// Uses the literal name, not 'moveSpeedParam', so renaming that field changes nothing
-			// here.
-			thisAnimator.SetFloat("MoveSpeed", speed);
+			thisAnimator.SetFloat(moveSpeedParam, speed);
 		}
 
 		// this method manages the zombie's look-at. when it's calling the 'SetLookAtPosition' function
@@ -292,6 +296,8 @@ namespace MobileFPS
 				}
 				currentState = EnemyState.Patrol;
 
+				// undoes the Stop() of a scream or an attack that ended with the target's death
+				thisAgent.Resume();
 				thisAgent.speed = walkSpeed;
 				thisAgent.stoppingDistance = 0;
 				thisAgent.SetDestination(nextWaypoint);
@@ -419,7 +425,7 @@ namespace MobileFPS
 			{
 				thisAgent.Stop();
 				currentState = EnemyState.Attack;
-				thisAnimator.SetTrigger("Attack");
+				thisAnimator.SetTrigger(attackParam);
 				nextAttackFinishTime = Time.time + attackDuration;
 				rotateTowardsTarget = true;
 				PlayAttackAudio();
@@ -436,7 +442,7 @@ namespace MobileFPS
 				}
 				else
 				{
-					thisAnimator.SetTrigger("Attack");
+					thisAnimator.SetTrigger(attackParam);
 					nextAttackFinishTime = Time.time + attackDuration;
 					PlayAttackAudio();
 				}
@@ -544,6 +550,8 @@ namespace MobileFPS
 		private void HandleDeath()
 		{
 			StopAllCoroutines();
+			// the repeating moan started in Start ends with the zombie
+			CancelInvoke("PlayMoan");
 		}
 
 		// this method will be called when the target is attacked, because we subscribe to the 'Target' component on this zombie's GameObject
