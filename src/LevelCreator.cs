@@ -33,20 +33,20 @@ public class LevelCreator : MonoBehaviour {
 		int rndTemp = UnityEngine.Random.Range(0, spawnPositions.Length);
 		GameObject InstParticle = Instantiate(resurrectPrefab, 
 								spawnPositions[rndTemp].transform.position, 
-								Quaternion.Euler(90, 0,0)) as GameObject;
+								Quaternion.Euler(90, 0,0));
 		Destroy(InstParticle, 10f);
 		yield return new WaitForSeconds(3);
 		int rndZombie = UnityEngine.Random.Range(0, zombies.Length);
 		GameObject InstZombie = Instantiate(zombies[rndZombie], 
 								spawnPositions[rndTemp].transform.position, 
-								Quaternion.Euler(0, 0,0)) as GameObject;
+								Quaternion.Euler(0, 0,0));
 		// From the 11th spawn on, zombies get more health (2 per spawn, so 24 at spawn 12) and
 		// more damage (1 per spawn). Prefab index 5 gets no damage bonus.
 		if (spawnNumber > 10){
-			InstZombie.GetComponent<MobileFPS.MonsterHealth>().RestoreHealth((int)spawnNumber*2);
+			InstZombie.GetComponent<MobileFPS.MonsterHealth>().RestoreHealth(spawnNumber*2);
 			if (rndZombie != 5){
-				InstZombie.GetComponent<MobileFPS.Zombie>().minDamage += (int)spawnNumber;
-				InstZombie.GetComponent<MobileFPS.Zombie>().maxDamage += (int)spawnNumber;
+				InstZombie.GetComponent<MobileFPS.Zombie>().minDamage += spawnNumber;
+				InstZombie.GetComponent<MobileFPS.Zombie>().maxDamage += spawnNumber;
 			}
 		}
 	}
@@ -57,13 +57,13 @@ public class LevelCreator : MonoBehaviour {
 	public IEnumerator CreateZombie(Transform mPosition){
 		GameObject InstParticle = Instantiate(resurrectPrefab, 
 								mPosition.position, 
-								Quaternion.Euler(90, 0,0)) as GameObject;
+								Quaternion.Euler(90, 0,0));
 		Destroy(InstParticle, 10f);
 		yield return new WaitForSeconds(3);
 		int rndZombie = UnityEngine.Random.Range(0, zombies.Length);
 		GameObject InstZombie = Instantiate(zombies[rndZombie], 
 								mPosition.position, 
-								Quaternion.Euler(0, 0,0)) as GameObject;
+								Quaternion.Euler(0, 0,0));
 	}
 
 	public void createResurrectParticle(){

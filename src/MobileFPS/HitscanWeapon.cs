@@ -277,7 +277,7 @@ namespace MobileFPS
                     TrySpawnTracer(tracerSpawnPoint ? tracerSpawnPoint.position : Vector3.zero, ray.direction);
                 RaycastHit hitInfo;
                 // Triggers are ignored so trigger volumes do not stop bullets.
-                if (Physics.Raycast(ray, out hitInfo, shooting.maxDistance, (int)mask, QueryTriggerInteraction.Ignore))
+                if (Physics.Raycast(ray, out hitInfo, shooting.maxDistance, mask, QueryTriggerInteraction.Ignore))
                 {
                     IDamageable hitDamageable = hitInfo.collider.GetComponent<IDamageable>();
                     GameObject impactEffect = null;

@@ -74,7 +74,7 @@ namespace MobileFPS
             Debug.DrawRay(transform.position, transform.forward * maxAttackDistance, Color.red, 1f);
             RaycastHit hitInfo;
             // Unlike the gun, trigger handling is left to the physics default.
-            if (Physics.Raycast(ray, out hitInfo, maxAttackDistance, (int)mask))
+            if (Physics.Raycast(ray, out hitInfo, maxAttackDistance, mask))
             {
                 IDamageable hitDamageable = hitInfo.collider.GetComponent<IDamageable>();
                 GameObject impactEffect = null;
