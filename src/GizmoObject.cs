@@ -10,8 +10,7 @@ public class GizmoObject : MonoBehaviour
 		Gizmos.color = GColor;
 		// Draws a half-unit ray along the object's facing, then a cube of GSize in its local space
 		// so the cube rotates with it.
-		Vector3 pos = transform.TransformDirection(Vector3.forward) / 2;
-		Gizmos.DrawRay(transform.position, pos);
+		Gizmos.DrawRay(transform.position, transform.TransformDirection(Vector3.forward) / 2);
 		Matrix4x4 rotationMatrix = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one * GSize);
 		Gizmos.matrix = rotationMatrix;
 		Gizmos.DrawCube(Vector3.zero, Vector3.one);

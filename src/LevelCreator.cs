@@ -61,7 +61,7 @@ public class LevelCreator : MonoBehaviour {
 		Destroy(InstParticle, 10f);
 		yield return new WaitForSeconds(3);
 		int rndZombie = UnityEngine.Random.Range(0, zombies.Length);
-		GameObject InstZombie = Instantiate(zombies[rndZombie], 
+		Instantiate(zombies[rndZombie], 
 								mPosition.position, 
 								Quaternion.Euler(0, 0,0));
 	}

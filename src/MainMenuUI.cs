@@ -442,8 +442,7 @@ public class MainMenuUI : MonoBehaviour {
 				Advertisement.Show("rewardedVideo", options);
 			} else
 			{
-				Ads myAds = Ads.GetInstance();
-				myAds.ShowInterstitialFirst();
+				Ads.GetInstance().ShowInterstitialFirst();
                 isVideoPerk = true;
 				playerPerks.vest.isOn = true;
 				playerPerks.lessZombie.isOn = true;
@@ -463,8 +462,7 @@ public class MainMenuUI : MonoBehaviour {
 	public void StartGame(){
 		if(myMoney >= PerksCost && !isVideoPerk){
 				AudioListener.volume = 0;
-				Ads myAds = Ads.GetInstance();
-				myAds.ShowInterstitialFirst();
+				Ads.GetInstance().ShowInterstitialFirst();
 			myMoney -= PerksCost;
 			if (myMoney <= 0){
 				myMoney = 0;

@@ -154,8 +154,7 @@ public class playercontroller : MonoBehaviour, IDamageable
 		CharacterController controller = GetComponent<CharacterController>();
 		playerrotate otherscript = GetComponent<playerrotate>();
 		weaponselector otherscript2 = GetComponent<weaponselector>();
-		Vector3 playervelocity = controller.velocity;
-		localvelocity = transform.InverseTransformDirection(playervelocity);
+		localvelocity = transform.InverseTransformDirection(controller.velocity);
 		bool running = localvelocity.z > 0.5f;
 
 		if (climbladder == true && controller.isGrounded == false && canclimb)
@@ -205,7 +204,6 @@ public class playercontroller : MonoBehaviour, IDamageable
 				{ //crouch
 					Ray crouchray = new Ray(transform.position, Vector3.up);
 					RaycastHit hit;
-					hit = new RaycastHit();
 					// While crouching, a press stands up only if nothing on mask is within 1.8
 					// units overhead; the flag changes only in the branch that ran.
 					if (!Physics.Raycast(crouchray, out hit, 1.8f, mask) && crouching == true)
@@ -339,8 +337,7 @@ public class playercontroller : MonoBehaviour, IDamageable
 
 	public void Damage(float damage)
 	{
-		camerarotate otherscript = recoilCamera.GetComponent<camerarotate>();
-		otherscript.SendMessage("dorecoil", damage / 3f, SendMessageOptions.DontRequireReceiver);
+		recoilCamera.GetComponent<camerarotate>().SendMessage("dorecoil", damage / 3f, SendMessageOptions.DontRequireReceiver);
 		if (myAudioSource.isPlaying == false && hitpoints >= 0)
 		{
 			// Picks from index 1 upward and then swaps the pick into slot 0, so the clip just

@@ -65,7 +65,7 @@ namespace MobileFPS
                     Instantiate(destroyedParts, transform.position, transform.rotation);
                     
                 
-                var explosionParticle = Instantiate(explosion, transform.position, transform.rotation);
+                Instantiate(explosion, transform.position, transform.rotation);
 
 
                 var colliders = Physics.OverlapSphere(transform.position, explosionRadius, mask);

@@ -163,8 +163,7 @@ namespace MobileFPS
             if (_isReloading)
                 return;
             // Requires stock, a clip that is not full and the reload cooldown to have passed.
-            bool enoughAmmo = _currentAmmoInStock > 0 && _currentAmmoInClip != _clipSize && Time.time > nextTimeCanReload;
-            if (enoughAmmo)
+            if (_currentAmmoInStock > 0 && _currentAmmoInClip != _clipSize && Time.time > nextTimeCanReload)
             {
                 weaponAnimator.SetTrigger("Reload");
                 // The cooldown equals the reload length, so a second reload cannot start before
@@ -309,7 +308,7 @@ namespace MobileFPS
                     }
                     if (impactEffect)
                     {
-                        var impactEffectObj = Instantiate(impactEffect, hitInfo.point, Quaternion.LookRotation(hitInfo.normal));
+                        Instantiate(impactEffect, hitInfo.point, Quaternion.LookRotation(hitInfo.normal));
                     }
                     if (hitHole)
                     {

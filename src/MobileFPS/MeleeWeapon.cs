@@ -105,7 +105,7 @@ namespace MobileFPS
                 }
                 if (impactEffect)
                 {
-                    var impactEffectObj = Instantiate(impactEffect, hitInfo.point, Quaternion.LookRotation(hitInfo.normal));
+                    Instantiate(impactEffect, hitInfo.point, Quaternion.LookRotation(hitInfo.normal));
                 }
                 if (cut)
                 {
