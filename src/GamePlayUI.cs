@@ -98,7 +98,7 @@ public class GamePlayUI : MonoBehaviour
 	public bool ContinueGameActive;
 
 	private int currentlevel = 1;
-	private LevelCreator vScript;
+	private LevelCreator levelCreator;
 
 
 	private AudioSource[] allAudioSources;
@@ -120,10 +120,10 @@ public class GamePlayUI : MonoBehaviour
 
 
 	/// <summary>
-	/// temp picks which of the four slot groups is shown and highlighted. Values other than 1 to 4
+	/// panelNumber picks which of the four slot groups is shown and highlighted. Values other than 1 to 4
 	/// still open the weapon screen, but leave the slot groups and colours as they were.
 	/// </summary>
-	public void SelectWeaponPanel (int temp){
+	public void SelectWeaponPanel (int panelNumber){
 
 
 		if (player.GetComponent<weaponselector> ().canswitch) {
@@ -139,7 +139,7 @@ public class GamePlayUI : MonoBehaviour
 
 			// Exactly one slot root is active and one tab shows the selected colour, so every case
 			// sets all four.
-			switch (temp) {
+			switch (panelNumber) {
 			case 1:
 				weaponPanel.SlotsRoot1.SetActive (true);	
 				weaponPanel.SlotsRoot2.SetActive (false);
@@ -224,10 +224,10 @@ public class GamePlayUI : MonoBehaviour
 		PlayerPrefs.SetInt ("CurrentWeapon", currentWeapon);
 	}
 
-	public void ChangeWeaponImage (Image temp)
+	public void ChangeWeaponImage (Image weaponImage)
 	{
-		weaponPanel.selectedWeapon.sprite = temp.sprite;
-		weaponPanel.selectedWeapon2.sprite = temp.sprite;
+		weaponPanel.selectedWeapon.sprite = weaponImage.sprite;
+		weaponPanel.selectedWeapon2.sprite = weaponImage.sprite;
 	}
 	//stop sound function
 
@@ -405,7 +405,7 @@ public class GamePlayUI : MonoBehaviour
 		AudioListener.volume = 0f;
 
 		currentlevel = PlayerPrefs.GetInt ("ChoosedLevel", 1);
-		vScript = GameObject.Find ("LevelObjects").GetComponent<LevelCreator> ();
+		levelCreator = GameObject.Find ("LevelObjects").GetComponent<LevelCreator> ();
 		EnemysKill = 0;
 		GameOver = false;
 		// The best time is kept per level under "BestTime" plus the level number. A level with no

@@ -30,15 +30,15 @@ public class LevelCreator : MonoBehaviour {
 		int spawnNumber = zombieCount;
 		// Needs at least one object tagged Waypoint; otherwise Range returns 0 and indexing the
 		// empty array throws.
-		int rndTemp = UnityEngine.Random.Range(0, spawnPositions.Length);
+		int spawnIndex = UnityEngine.Random.Range(0, spawnPositions.Length);
 		GameObject InstParticle = Instantiate(resurrectPrefab, 
-								spawnPositions[rndTemp].transform.position, 
+								spawnPositions[spawnIndex].transform.position, 
 								Quaternion.Euler(90, 0,0));
 		Destroy(InstParticle, 10f);
 		yield return new WaitForSeconds(3);
 		int rndZombie = UnityEngine.Random.Range(0, zombies.Length);
 		GameObject InstZombie = Instantiate(zombies[rndZombie], 
-								spawnPositions[rndTemp].transform.position, 
+								spawnPositions[spawnIndex].transform.position, 
 								Quaternion.Euler(0, 0,0));
 		// From the 11th spawn on, zombies get more health (2 per spawn, so 24 at spawn 12) and
 		// more damage (1 per spawn). Prefab index 5 gets no damage bonus.

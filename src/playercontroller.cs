@@ -152,15 +152,15 @@ public class playercontroller : MonoBehaviour, IDamageable
 		float sidemove = CrossPlatformInputManager.GetAxis("Horizontal") + PlayerControl.HorizontalValue;
 		float upmove = CrossPlatformInputManager.GetAxis("Vertical");
 		CharacterController controller = GetComponent<CharacterController>();
-		playerrotate otherscript = GetComponent<playerrotate>();
-		weaponselector otherscript2 = GetComponent<weaponselector>();
+		playerrotate playerRotate = GetComponent<playerrotate>();
+		weaponselector weaponSelector = GetComponent<weaponselector>();
 		localvelocity = transform.InverseTransformDirection(controller.velocity);
 		bool running = localvelocity.z > 0.5f;
 
 		if (climbladder == true && controller.isGrounded == false && canclimb)
 		{
 			playermesh.transform.localPosition = Vector3.MoveTowards(playermesh.transform.localPosition, playermeshForwardPosition, Time.deltaTime * 2f);
-			otherscript2.hideweapons = true;
+			weaponSelector.hideweapons = true;
 			airTime = 0f;
 			crouching = false;
 			Vector3 difference = ladderposition - transform.position;
@@ -176,7 +176,7 @@ public class playercontroller : MonoBehaviour, IDamageable
 			}
 			animator.SetBool("climbladder", true);
 			animator.SetFloat("ver", Input.GetAxis("Vertical"));
-			otherscript.enabled = false;
+			playerRotate.enabled = false;
 			targetDirection = upmove * climbdirection;
 			targetDirection = targetDirection.normalized;
 			// Pulls toward ladderposition without renormalising, so climb speed can reach up to
@@ -189,10 +189,10 @@ public class playercontroller : MonoBehaviour, IDamageable
 		else
 		{
 			//activate reticle and weapons
-			otherscript2.hideweapons = false;
+			weaponSelector.hideweapons = false;
 			playermesh.transform.localPosition = Vector3.MoveTowards(playermesh.transform.localPosition, playermeshNormalPosition, Time.deltaTime * 2f);
 			animator.SetBool("climbladder", false);
-			otherscript.enabled = true;
+			playerRotate.enabled = true;
 			targetDirection = (sidemove * right) + (upmove * forward);
 			targetDirection = targetDirection.normalized;
 			targetVelocity = targetDirection;
@@ -342,23 +342,23 @@ public class playercontroller : MonoBehaviour, IDamageable
 		{
 			// Picks from index 1 upward and then swaps the pick into slot 0, so the clip just
 			// played can't be picked on the next hit. With a single clip, index 0 is always used.
-			int temp = hurtsounds.Length > 1 ? Random.Range(1, hurtsounds.Length) : 0;
-			myAudioSource.clip = hurtsounds[temp];
+			int clipIndex = hurtsounds.Length > 1 ? Random.Range(1, hurtsounds.Length) : 0;
+			myAudioSource.clip = hurtsounds[clipIndex];
 			myAudioSource.pitch = 0.9f + 0.1f * Random.value;
 			myAudioSource.Play();
 			// The swap reads the clip back from myAudioSource, so this must come after the clip is
 			// assigned.
-			hurtsounds[temp] = hurtsounds[0];
+			hurtsounds[clipIndex] = hurtsounds[0];
 			hurtsounds[0] = myAudioSource.clip;
 		}
 		hitpoints = hitpoints - damage;
 	}
 
-	public void VestDamage(float temp)
+	public void VestDamage(float damage)
 	{
 		if (Vest >= 0)
 		{
-			Vest = Mathf.Max(0f, Vest - temp);
+			Vest = Mathf.Max(0f, Vest - damage);
 		}
 		else
 		{

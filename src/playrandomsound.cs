@@ -10,11 +10,11 @@ public class playrandomsound : MonoBehaviour
 		myaudio = GetComponent<AudioSource>();
 		// Slot 0 holds the last clip played, so random picks skip it. With one clip, slot 0 is
 		// used.
-		int temp = Sounds.Length > 1 ? Random.Range(1, Sounds.Length) : 0;
-		myaudio.clip = Sounds[temp];
+		int clipIndex = Sounds.Length > 1 ? Random.Range(1, Sounds.Length) : 0;
+		myaudio.clip = Sounds[clipIndex];
 		myaudio.pitch = 0.9f + 0.1f * Random.value;
 		myaudio.PlayOneShot(myaudio.clip);
-		Sounds[temp] = Sounds[0];
+		Sounds[clipIndex] = Sounds[0];
 		Sounds[0] = myaudio.clip;
 	}
 }

@@ -85,8 +85,8 @@ namespace MobileFPS
                         // Damage falls off linearly with distance. At half the radius it is 60
                         // with the defaults. The distance is measured to the transform, not the
                         // collider, so it can exceed the radius; the damage then stays at 0.
-                        var force = Mathf.Max(0f, (1f - (Vector3.Distance(hit.transform.position, transform.position) / explosionRadius)) * maxDamage);
-                        damageable.ReceiveDamage(force);
+                        var explosionDamage = Mathf.Max(0f, (1f - (Vector3.Distance(hit.transform.position, transform.position) / explosionRadius)) * maxDamage);
+                        damageable.ReceiveDamage(explosionDamage);
                     }
                 }
 

@@ -177,10 +177,10 @@ namespace MobileFPS
             if (velocity > minDamageSpeed)
             {
                 //Calculate the ratio between the current velocity and the max damage speed
-                float distance = Mathf.Min(velocity / maxDamageSpeed, 1f);
+                float ratio = Mathf.Min(velocity / maxDamageSpeed, 1f);
 
                 //Multiply that ratio with the maximum damage the player can take during a fall.
-                float damage = distance * maxFallDamage;
+                float damage = ratio * maxFallDamage;
 
                 //"Hurt" the player by that amount.
                 AddjustHealth(-damage, HealthChangeType.FallDamage);

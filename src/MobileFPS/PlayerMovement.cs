@@ -374,13 +374,13 @@ namespace MobileFPS
             float slope = 0;
 
             //Cast downwards to find the ground below the player.
-            var ray = SphereCast(CastDirection.Below, (uncrouchedHeight / 2f));
+            var hit = SphereCast(CastDirection.Below, (uncrouchedHeight / 2f));
 
-            if (ray.collider)
+            if (hit.collider)
             {
                 //Get the angle between the world up (0, 1, 0) and the ground normal and assign
                 //that value to slope, this should tell the angle of the ground.
-                slope = Vector3.Angle(Vector3.up, ray.normal);
+                slope = Vector3.Angle(Vector3.up, hit.normal);
             }
 
             return slope;
