@@ -313,7 +313,7 @@ public class playercontroller : MonoBehaviour, IDamageable
 			Vest += (regen / 5) * Time.deltaTime;
 		}
 
-		healthSlider.value = hitpoints / 1000;
+		healthSlider.value = hitpoints / maxhitpoints;
 
 		if (hitpoints < 500)
 		{
@@ -331,7 +331,7 @@ public class playercontroller : MonoBehaviour, IDamageable
 			VestImage.gameObject.SetActive(true);
 		}
 		// With 250 hitpoints, the pain flash fades toward 0.75 opacity.
-		alpha = hitpoints / 1000;
+		alpha = hitpoints / maxhitpoints;
 		painflashtexture.CrossFadeAlpha(1 - alpha, 0.5f, false);
 	}
 
