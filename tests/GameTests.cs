@@ -35,7 +35,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J6_StartGamePaysThePerksThatActInTheGame()
+	public void StartGamePaysThePerksThatActInTheGame()
 	{
 		PlayerPrefs.SetInt("CurrentWeapon", 5);
 		Load("Menu");
@@ -58,7 +58,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J6_StartGameWithoutTheFundsShowsNotEnoughMoney()
+	public void StartGameWithoutTheFundsShowsNotEnoughMoney()
 	{
 		PlayerPrefs.SetInt("MyMoney", 1500);
 		Load("Menu");
@@ -71,7 +71,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J7_EquipAllPerkGivesEveryPerkForFreeWithOrWithoutAnAd()
+	public void EquipAllPerkGivesEveryPerkForFreeWithOrWithoutAnAd()
 	{
 		foreach (var ad in new[] { true, false })
 		{
@@ -90,7 +90,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J10_J14_TheGameOpensFrozenWithTheLevelsBestTimeOwnedWeaponsAndRainByQuality()
+	public void TheGameOpensFrozenWithTheLevelsBestTimeOwnedWeaponsAndRainByQuality()
 	{
 		PlayerPrefs.SetInt("ChoosedLevel", 3);
 		PlayerPrefs.SetFloat("BestTime3", 42.5f);
@@ -110,7 +110,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J15_TapToStartEquipsTheSavedWeaponAndRunsTheClock()
+	public void TapToStartEquipsTheSavedWeaponAndRunsTheClock()
 	{
 		Play(5);
 		Wait(2);
@@ -123,7 +123,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J16_ZombiesRiseAtTheSpawnPointsUpToTheCapStrongerAfterTheTenth()
+	public void ZombiesRiseAtTheSpawnPointsUpToTheCapStrongerAfterTheTenth()
 	{
 		foreach (var cap in new[] { 10, 12 })
 		{
@@ -147,7 +147,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J17_ThePlayerWalksRunsSidestepsJumpsCrouchesAndLooks()
+	public void ThePlayerWalksRunsSidestepsJumpsCrouchesAndLooks()
 	{
 		Play();
 		Wait(1);
@@ -198,7 +198,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J18_OffTheGroundTheLadderIsClimbedWithTheWeaponHidden()
+	public void OffTheGroundTheLadderIsClimbedWithTheWeaponHidden()
 	{
 		Play(5);
 		var pc = PC;
@@ -224,7 +224,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J19_TheFireControlSpendsAmmoAndKillsAZombieWhoseSlotIsFreed()
+	public void TheFireControlSpendsAmmoAndKillsAZombieWhoseSlotIsFreed()
 	{
 		Play(2, 1);
 		Wait(3.2f);
@@ -249,7 +249,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J20_AnEmptyGunOffersAVideoForAClipWithOrWithoutAnAd()
+	public void AnEmptyGunOffersAVideoForAClipWithOrWithoutAnAd()
 	{
 		Play();
 		for (int i = 0; i < 12; i++) { Press(() => UI.PlayerShooting(true)); Wait(0.2f); Press(() => UI.PlayerShooting(false)); }
@@ -271,7 +271,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J21_TheWeaponScreenShowsTabsOwnedAndSelectedWeapons()
+	public void TheWeaponScreenShowsTabsOwnedAndSelectedWeapons()
 	{
 		foreach (var i in new[] { 0, 5, 9 }) PlayerPrefs.SetInt("BoughtWeapon" + i, 1);
 		Play();
@@ -298,7 +298,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J22_PauseStopsTheClockAndResumeRestartsIt()
+	public void PauseStopsTheClockAndResumeRestartsIt()
 	{
 		PlayerPrefs.SetFloat("GameVolume", 0.7f);
 		Play();
@@ -319,7 +319,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J23_AGrenadeVideoGivesFiveWithOrWithoutAnAd()
+	public void AGrenadeVideoGivesFiveWithOrWithoutAnAd()
 	{
 		Play();
 		Press(() => UI.BuyGrenadeVideo());
@@ -334,7 +334,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J24_HitsTakeTheVestThenHealthAndFallsHurt()
+	public void HitsTakeTheVestThenHealthAndFallsHurt()
 	{
 		MainMenuUI.vestActive = true;
 		Play();
@@ -364,7 +364,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J25_DeathFinishesWithKillsScoreAndBestTimeAsTimeSlows()
+	public void DeathFinishesWithKillsScoreAndBestTimeAsTimeSlows()
 	{
 		Play();
 		Wait(2.5f);
@@ -381,7 +381,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J26_ContinueBringsThePlayerBackClearsNearZombiesAndRefillsTheNextFinish()
+	public void ContinueBringsThePlayerBackClearsNearZombiesAndRefillsTheNextFinish()
 	{
 		PlayerPrefs.SetFloat("BestTime1", 4);
 		Play(0, 2);
@@ -414,7 +414,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J27_TheDoubleScoreVideoCreditsTheRunTwice()
+	public void TheDoubleScoreVideoCreditsTheRunTwice()
 	{
 		Play();
 		Wait(2);
@@ -430,7 +430,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J28_GoToMainMenuCreditsScoreAndKillsThatTheMenuShows()
+	public void GoToMainMenuCreditsScoreAndKillsThatTheMenuShows()
 	{
 		PlayerPrefs.SetInt("AllEnemyKills", 5);
 		Load("Menu");
@@ -448,7 +448,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J29_RestartReloadsTheGameAndEraseSaveWipesTheSaves()
+	public void RestartReloadsTheGameAndEraseSaveWipesTheSaves()
 	{
 		Play();
 		Wait(1);
@@ -466,7 +466,7 @@ public class GameTests : SceneTest
 	}
 
 	[Fact]
-	public void J30_SoundSettingsApplyInTheGame()
+	public void SoundSettingsApplyInTheGame()
 	{
 		Load("Game");
 		Press(() => UI.GameVolumeRefrash());

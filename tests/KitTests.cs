@@ -32,7 +32,7 @@ public class KitTests : SceneTest
 	int Steps(string volume) => log.Count(l => l.StartsWith("[sound] step") && l.EndsWith("volume " + volume));
 
 	[Fact]
-	public void J38_WalkingAcceleratesToTheForwardStrafeAndBackSpeeds()
+	public void WalkingAcceleratesToTheForwardStrafeAndBackSpeeds()
 	{
 		Kit();
 		Move.movementInput = Vector3.forward;
@@ -52,7 +52,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J38_SprintIsFasterUntilDrainedThenRecoversAfterTheDelay()
+	public void SprintIsFasterUntilDrainedThenRecoversAfterTheDelay()
 	{
 		Kit();
 		float Remained() => (float)Host.Build.Field(typeof(PlayerMovement), "remainedSprint").GetValue(Move);
@@ -76,7 +76,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J38_CrouchLowersTheCapsuleAndStandingOrJumpingUnderTheBeamIsRefused()
+	public void CrouchLowersTheCapsuleAndStandingOrJumpingUnderTheBeamIsRefused()
 	{
 		Kit();
 		var controller = Find<CharacterController>("Player");
@@ -105,7 +105,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J38_JumpRisesAboutAMetreUnderGravityWithAirControlAndLandsOnce()
+	public void JumpRisesAboutAMetreUnderGravityWithAirControlAndLandsOnce()
 	{
 		Kit();
 		int lands = 0;
@@ -129,7 +129,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J38_WalkingIntoAPlankOfABrokenCratePushesIt()
+	public void WalkingIntoAPlankOfABrokenCratePushesIt()
 	{
 		Kit();
 		Find<LootCrate>("Crate1").ReceiveDamage(100);
@@ -143,7 +143,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J39_MouseTurnsThePlayersYawAndTheCameraRootsPitchClampedAt75()
+	public void MouseTurnsThePlayersYawAndTheCameraRootsPitchClampedAt75()
 	{
 		Kit();
 		var cameraRoot = Obj("CameraRoot").transform;
@@ -162,7 +162,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J39_OnAPhoneARightHalfTouchTurnsTheViewUntilLifted()
+	public void OnAPhoneARightHalfTouchTurnsTheViewUntilLifted()
 	{
 		Application.isMobilePlatform = true;
 		Kit();
@@ -176,7 +176,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J40_CameraFollowsTheCrouchAndPlaysAttackAndHardLanding()
+	public void CameraFollowsTheCrouchAndPlaysAttackAndHardLanding()
 	{
 		Kit();
 		Tap(ref Move.tryCrouch);
@@ -193,7 +193,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J41_DamageRestoreRegenerationAndDeathMessage()
+	public void DamageRestoreRegenerationAndDeathMessage()
 	{
 		Kit();
 		Health.ReceiveDamage(30);
@@ -222,7 +222,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J41_FallDamageGrowsWithTheLandingSpeedAndAFatalFallSaysSo()
+	public void FallDamageGrowsWithTheLandingSpeedAndAFatalFallSaysSo()
 	{
 		Kit();
 		Assert.InRange(Drop(5, 1), 75, 79);
@@ -251,7 +251,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J42_BloodFlashesOnHitsAboveTenFadesAndStaysOnDeath()
+	public void BloodFlashesOnHitsAboveTenFadesAndStaysOnDeath()
 	{
 		Kit();
 		var blood = Find<UnityEngine.UI.Image>("Blood");
@@ -269,7 +269,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J43_AmmoShowsClipAndStockOfTheEquippedWeaponOnlyAndClearsOnDeath()
+	public void AmmoShowsClipAndStockOfTheEquippedWeaponOnlyAndClearsOnDeath()
 	{
 		Kit();
 		Equip(Rifle);
@@ -283,7 +283,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J44_FootstepsFollowTheGaitAndJumpAndLandPlayTheirClips()
+	public void FootstepsFollowTheGaitAndJumpAndLandPlayTheirClips()
 	{
 		Kit();
 		Wait(0.5f);
@@ -306,7 +306,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J45_DetectionPointsMoveDownWithTheCrouchAndBackUp()
+	public void DetectionPointsMoveDownWithTheCrouchAndBackUp()
 	{
 		Kit();
 		Transform head = Player.Find("Head"), chest = Player.Find("Chest");
@@ -321,7 +321,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J46_RifleHurtsFiresWhileHeldAndAddAmmoFillsTheStockToItsSize()
+	public void RifleHurtsFiresWhileHeldAndAddAmmoFillsTheStockToItsSize()
 	{
 		Kit(zombie: true);
 		Assert.Equal((12, 0), (Rifle.currentAmmoInClip, Rifle.currentAmmoInStock));
@@ -375,7 +375,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J47_ShotgunFiresSixPelletsAndPumps()
+	public void ShotgunFiresSixPelletsAndPumps()
 	{
 		Kit(zombie: true);
 		Assert.True(Shotgun.TryAttack(false));
@@ -422,7 +422,7 @@ public class KitTests : SceneTest
 	}
 
 	[Fact]
-	public void J48_KnifeHurtsOnlyWithinAMetreOfItsBlade()
+	public void KnifeHurtsOnlyWithinAMetreOfItsBlade()
 	{
 		Kit(zombie: true);
 		var knife = Find<MeleeWeapon>("Knife");

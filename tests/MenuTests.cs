@@ -9,7 +9,7 @@ public class MenuTests : SceneTest
 	static MainMenuUI Menu => Find<MainMenuUI>();
 
 	[Fact]
-	public void J1_FirstLaunchGivesTenThousandAndTheDefaultWeapons()
+	public void FirstLaunchGivesTenThousandAndTheDefaultWeapons()
 	{
 		Load("Menu");
 		Assert.Equal("10000", Text("Money"));
@@ -22,7 +22,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void J1_OpeningRestoresSavedSettingsFundsKillsAndWeapon()
+	public void OpeningRestoresSavedSettingsFundsKillsAndWeapon()
 	{
 		PlayerPrefs.SetInt("GameSound", 1); PlayerPrefs.SetInt("MusicSound", 1); PlayerPrefs.SetFloat("GameVolume", 0.3f);
 		PlayerPrefs.SetInt("QualitySettings", 3); PlayerPrefs.SetInt("VibrationActive", 1); PlayerPrefs.SetInt("ControlMode", 0);
@@ -43,7 +43,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void J2_PanelsFollowCurrentPanelAndEscapeQuitsOnlyFromStart()
+	public void PanelsFollowCurrentPanelAndEscapeQuitsOnlyFromStart()
 	{
 		Load("Menu");
 		string[] panels = { "Start", "Weapons", "Shop", "Perks", "Setting", "Loading" };
@@ -63,7 +63,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void J3_BrowsingWrapsAndShowsEachWeapon()
+	public void BrowsingWrapsAndShowsEachWeapon()
 	{
 		Load("Menu");
 		Press(() => Menu.CurrentPanel(1));
@@ -88,7 +88,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void J4_BuyingPaysWhenFundsAllowAndShowsNotEnoughMoneyOtherwise()
+	public void BuyingPaysWhenFundsAllowAndShowsNotEnoughMoneyOtherwise()
 	{
 		Load("Menu");
 		Press(() => Menu.CurrentPanel(1));
@@ -107,7 +107,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void J5_PerksShowActiveAndCostFiveHundredEach()
+	public void PerksShowActiveAndCostFiveHundredEach()
 	{
 		Load("Menu");
 		Press(() => Menu.CurrentPanel(3));
@@ -122,7 +122,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void J8_WatchingAVideoAddsAThousandOnlyWhenAnAdIsReady()
+	public void WatchingAVideoAddsAThousandOnlyWhenAnAdIsReady()
 	{
 		Load("Menu");
 		Press(() => Menu.WatchVideo());
@@ -134,7 +134,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void J9_SettingsAreStoredAndRestoredOnTheNextLaunch()
+	public void SettingsAreStoredAndRestoredOnTheNextLaunch()
 	{
 		Load("Menu");
 		Press(() => Menu.SetQuality(4));
@@ -156,7 +156,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void J10_SelectLevelStoresTheLevelTheGameReads()
+	public void SelectLevelStoresTheLevelTheGameReads()
 	{
 		Load("Menu");
 		Press(() => Menu.SelectLevel(3));
@@ -164,7 +164,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void J11_EraseSaveRestartsWithTheDefaults()
+	public void EraseSaveRestartsWithTheDefaults()
 	{
 		Load("Menu");
 		Press(() => Menu.CurrentPanel(1));
@@ -179,7 +179,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void J12_AchievementsAndLeaderboardFollowLifetimeKills()
+	public void AchievementsAndLeaderboardFollowLifetimeKills()
 	{
 		PlayerPrefs.SetInt("AllEnemyKills", 30);
 		Load("Menu");
@@ -194,7 +194,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void J12_NothingIsReportedWithoutKillsOrSignIn()
+	public void NothingIsReportedWithoutKillsOrSignIn()
 	{
 		Load("Menu");
 		Press(() => Menu.CheckLeaderBoard());
@@ -207,7 +207,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void J13_ExitButtonQuits()
+	public void ExitButtonQuits()
 	{
 		Load("Menu");
 		Press(() => Menu.ClickExitButton());

@@ -28,7 +28,7 @@ public class MonsterTests : SceneTest
 	}
 
 	[Fact]
-	public void J31_SightNeedsTheTriggerAndAnUnblockedRayAndFillsTheMeterOverDetectionTime()
+	public void SightNeedsTheTriggerAndAnUnblockedRayAndFillsTheMeterOverDetectionTime()
 	{
 		Load("Kit");
 		Place("Spider", 60, 0, 60);
@@ -50,7 +50,7 @@ public class MonsterTests : SceneTest
 	}
 
 	[Fact]
-	public void J31_AFoundTargetIsScreamedAtChasedAndAttacked()
+	public void AFoundTargetIsScreamedAtChasedAndAttacked()
 	{
 		Load("Kit");
 		Place("Spider", 60, 0, 60);
@@ -79,7 +79,7 @@ public class MonsterTests : SceneTest
 	}
 
 	[Fact]
-	public void J31_Fault_NoMoanCutsTheScreamOrComesFromTheDead()
+	public void Fault_NoMoanCutsTheScreamOrComesFromTheDead()
 	{
 		Load("Kit");
 		Place("Spider", 60, 0, 60);
@@ -93,7 +93,7 @@ public class MonsterTests : SceneTest
 	}
 
 	[Fact]
-	public void J31_ATargetOutOfSightForLoseTargetTimeIsGivenUp()
+	public void ATargetOutOfSightForLoseTargetTimeIsGivenUp()
 	{
 		Load("Kit");
 		Place("Spider", 60, 0, 60);
@@ -115,7 +115,7 @@ public class MonsterTests : SceneTest
 	}
 
 	[Fact]
-	public void J31_AnIdleZombiePatrolsToTheNearestWaypointMoaningAndIdlesThere()
+	public void AnIdleZombiePatrolsToTheNearestWaypointMoaningAndIdlesThere()
 	{
 		Load("Kit");
 		Place("Player", 0, 0, -40);
@@ -133,7 +133,7 @@ public class MonsterTests : SceneTest
 	}
 
 	[Fact]
-	public void J31_AZombieWhoseAllyHasATargetTakesItAtOnce()
+	public void AZombieWhoseAllyHasATargetTakesItAtOnce()
 	{
 		Load("Kit");
 		Place("Spider", 60, 0, 60);
@@ -147,7 +147,7 @@ public class MonsterTests : SceneTest
 	}
 
 	[Fact]
-	public void J31_AZombieShotBeforeItHasATargetWalksToWhereTheShooterStood()
+	public void AZombieShotBeforeItHasATargetWalksToWhereTheShooterStood()
 	{
 		Load("Kit");
 		Set(Zombie, "detectionTime", 1000f);
@@ -171,7 +171,7 @@ public class MonsterTests : SceneTest
 	}
 
 	[Fact]
-	public void J32_AnIdleSpiderPatrolsToTheNearestWaypointAndIdlesThere()
+	public void AnIdleSpiderPatrolsToTheNearestWaypointAndIdlesThere()
 	{
 		Load("Kit");
 		Place("Player", 0, 0, -40);
@@ -194,7 +194,7 @@ public class MonsterTests : SceneTest
 	}
 
 	[Fact]
-	public void J32_TheSpiderAttacksFromFourMetresWithAJetThatHurtsFivePerHit()
+	public void TheSpiderAttacksFromFourMetresWithAJetThatHurtsFivePerHit()
 	{
 		var hits = SpiderAttacking();
 		Assert.InRange(Vector3.Distance(Obj("Spider").transform.position, Player.attackPoint), 2.5f, 4f);
@@ -246,7 +246,7 @@ public class MonsterTests : SceneTest
 	}
 
 	[Fact]
-	public void J33_DamageHitReactionAndRegeneration()
+	public void DamageHitReactionAndRegeneration()
 	{
 		Load("Kit");
 		Place("Player", 0, 0, -40);
@@ -268,7 +268,7 @@ public class MonsterTests : SceneTest
 	}
 
 	[Fact]
-	public void J33_Fault_DeathCountsOnceHoweverOftenTheCorpseIsShot()
+	public void Fault_DeathCountsOnceHoweverOftenTheCorpseIsShot()
 	{
 		Load("Kit");
 		Set(Zombie, "detectionTime", 1000f);
@@ -288,7 +288,7 @@ public class MonsterTests : SceneTest
 	}
 
 	[Fact]
-	public void J34_HandsHurtOnlyInsideTheAttackWindowAndNeverTheirOwnGroup()
+	public void HandsHurtOnlyInsideTheAttackWindowAndNeverTheirOwnGroup()
 	{
 		Load("Kit");
 		Zombie.enabled = false;

@@ -8,7 +8,7 @@ public class PropTests : SceneTest
 	static int Count(string name) => Engine.AllObjects.Count(o => o.name == name);
 
 	[Fact]
-	public void J35_BarrelExplodesIntoPartsPushesHurtsByDistanceChainsAndGoes()
+	public void BarrelExplodesIntoPartsPushesHurtsByDistanceChainsAndGoes()
 	{
 		Load("Kit");
 		Obj("Zombie").transform.position = new Vector3(-14, 0, -8);
@@ -26,7 +26,7 @@ public class PropTests : SceneTest
 	}
 
 	[Fact]
-	public void J35_NothingBeyondTheRadiusIsHealedThoughItsColliderReachesIn()
+	public void NothingBeyondTheRadiusIsHealedThoughItsColliderReachesIn()
 	{
 		Load("Kit");
 		var b2 = Find<ExplosiveBarrel>("Barrel2");
@@ -37,7 +37,7 @@ public class PropTests : SceneTest
 	}
 
 	[Fact]
-	public void J36_CrateDropsOneLootAndPushesItsPartsApart()
+	public void CrateDropsOneLootAndPushesItsPartsApart()
 	{
 		Load("Kit");
 		var crate = Find<LootCrate>("Crate1");
@@ -55,7 +55,7 @@ public class PropTests : SceneTest
 	}
 
 	[Fact]
-	public void J37_HealthAreaHealsThePlayerTwiceRegenASecondUntilLeft()
+	public void HealthAreaHealsThePlayerTwiceRegenASecondUntilLeft()
 	{
 		Load("Game");
 		Press(() => Find<GamePlayUI>().TapToStartgame());
@@ -76,7 +76,7 @@ public class PropTests : SceneTest
 	}
 
 	[Fact]
-	public void J49_RotatorTurnsAboutWorldZAtItsSpeed()
+	public void RotatorTurnsAboutWorldZAtItsSpeed()
 	{
 		Load("Kit");
 		var rotator = Obj("Rotator1").transform;
@@ -86,7 +86,7 @@ public class PropTests : SceneTest
 	}
 
 	[Fact]
-	public void J50_GizmoLogsItsRayAndCubeEachFrameWhileDrawn()
+	public void GizmoLogsItsRayAndCubeEachFrameWhileDrawn()
 	{
 		Load("Kit");
 		Obj("Gizmo1").transform.rotation = Quaternion.Euler(0, 180, 0);
@@ -101,7 +101,7 @@ public class PropTests : SceneTest
 	}
 
 	[Fact]
-	public void J51_EachStartPlaysAnotherClipThanTheLastAtAPitchNearOne()
+	public void EachStartPlaysAnotherClipThanTheLastAtAPitchNearOne()
 	{
 		Load("Kit");
 		var sound = Find<playrandomsound>("RandomSound1");
